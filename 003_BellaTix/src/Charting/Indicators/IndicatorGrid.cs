@@ -1,0 +1,162 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using BellaTix;
+
+
+namespace Charting.Indicators
+{
+    internal class IndicatorGrid : BellaTix.INBKLine.Views.PELVONORGrid
+    {
+		private int[] periods;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void Draw(System.Drawing.Graphics g)
+		{
+			// Without candle data there is nothing to scale or draw, so the panel is left blank.
+			if (base.m_kData == null)
+			{
+				return;
+			}
+
+			// Every draw recalculates all four series from the current candle data before the
+			// panel is scaled.
+			CalculateGrid(this);
+			// These are start values that any real value replaces, so the range fits only the four
+			// drawn series.
+			base.m_max = -10000;
+			base.m_min = 10000;
+			// Each series is read from the index where it first holds data: the ratio from
+			// periods[0], each average from periods[0] plus its own period.
+			GetValueMaxMin((float[])GetItem(m_data, 0), periods[0]);
+			GetValueMaxMin((float[])GetItem(m_data, 1), periods[0] + periods[1]);
+			GetValueMaxMin((float[])GetItem(m_data, 2), periods[0] + periods[2]);
+			GetValueMaxMin((float[])GetItem(m_data, 3), periods[0] + periods[3]);
+			DrawCoordinate(g, 2, 1);
+			DrawLine(g, (float[])GetItem(m_data, 0), periods[0], rhColor.clIndicator[0]);
+			DrawLine(g, (float[])GetItem(m_data, 1), periods[0] + periods[1], rhColor.clIndicator[1]);
+			DrawLine(g, (float[])GetItem(m_data, 2), periods[0] + periods[2], rhColor.clIndicator[2]);
+			DrawLine(g, (float[])GetItem(m_data, 3), periods[0] + periods[3], rhColor.clIndicator[3]);
+			DrawUserAnalyTechLines(g);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void DrawGrid(System.Drawing.Graphics a)
+		{
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void Calculate()
+		{
+			// Four arrays, one per candle: the ratio at slot 0 and its three averages at slots 1
+			// to 3.
+			m_data = new ArrayList();
+			for (int i = 0; i < 4; i++)
+			{
+				AddItem(m_data, new float[GetCount(m_kData)]);
+			}
+
+			if (base.m_kData == null)
+			{
+				return;
+			}
+
+			if (m_kData.Count() > 0)
+			{
+				int begin = periods[0];
+				CalculateRatio(begin, (float[])GetItem(m_data, 0));
+				// The averages start at periods[0] because the ratio holds no data before that
+				// index.
+				AverageRange(periods[0], GetCount(m_kData), periods[1], GetItem(m_data, 0), GetItem(m_data, 1));
+				AverageRange(periods[0], GetCount(m_kData), periods[2], GetItem(m_data, 0), GetItem(m_data, 2));
+				AverageRange(periods[0], GetCount(m_kData), periods[3], GetItem(m_data, 0), GetItem(m_data, 3));
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void CalculateRatio(int period, float[] result)
+		{
+			if (GetCount(m_kData) < period)
+			{
+				return;
+			}
+
+			float up = 0, down = 0;
+			float mid;
+			// Starts at day 1 because day 0 has no previous day. This loop sums days 1 to
+			// period-1, and the main loop adds the last day of the first window.
+			for (int f = 1; f < period; f++)
+			{
+				mid = (float)(GetHigh(m_kData[f - 1]) + GetLow(m_kData[f - 1])) / 2f;
+				up += (float)GetHigh(m_kData[f]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[f]) - mid;
+				down += mid - (float)GetLow(m_kData[f]) <= 0f ? 0f : mid - (float)GetLow(m_kData[f]);
+			}
+
+			float last = 0;
+			for (int o = period; o < GetCount(m_kData); o++)
+			{
+				mid = (float)(GetHigh(m_kData[o - 1]) + GetLow(m_kData[o - 1])) / 2f;
+				up += (float)GetHigh(m_kData[o]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[o]) - mid;
+				down += mid - (float)GetLow(m_kData[o]) <= 0f ? 0f : mid - (float)GetLow(m_kData[o]);
+				// When down is 0 the ratio cannot be computed, so the previous value is carried
+				// forward.
+				result[o] = last;
+				if (down != 0f)
+				{
+					result[o] = up / down * 100f;
+				}
+
+				last = result[o];
+				// Removes the oldest day of the window after the result is written, so the next
+				// iteration again sums exactly `period` days.
+				int x = o - period + 1;
+				mid = (float)(GetHigh(m_kData[x - 1]) + GetLow(m_kData[x - 1])) / 2f;
+				up -= (float)GetHigh(m_kData[x]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[x]) - mid;
+				down -= mid - (float)GetLow(m_kData[x]) <= 0f ? 0f : mid - (float)GetLow(m_kData[x]);
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void CalculateGrid(object a)
+		{
+			((BellaTix.INBKLine.Views.PELVONORGrid)a).Calculate();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetItem(object a, int b)
+		{
+			return ((System.Collections.ArrayList)a)[b];
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static int GetCount(object a)
+		{
+			return ((System.Collections.Generic.List<BellaTix.INBKLineItemModel>)a).Count;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static int AddItem(object a, object b)
+		{
+			return ((System.Collections.ArrayList)a).Add(b);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AverageRange(int begin, int iCount, int n, object a, object b)
+		{
+			BellaTix.INBKLine.Views.PELVONORGrid.Average(begin, iCount, n, (float[])a, (float[])b);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static uint GetHigh(object a)
+		{
+			return ((BellaTix.INBKLineItemModel)a).High;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static uint GetLow(object a)
+		{
+			return ((BellaTix.INBKLineItemModel)a).Low;
+		}
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using BellaTix;
+
+
+namespace Charting.Oscillators
+{
+    internal class OscillatorGrid : BellaTix.INBKLine.Views.PELVONORGrid
+    {
+		private int[] periods;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void Draw(System.Drawing.Graphics g)
+		{
+			// Without candle data there is nothing to scale or draw.
+			if (base.m_kData == null)
+			{
+				return;
+			}
+
+			CalculateGrid(this);
+			base.m_max = -10000;
+			base.m_min = 10000;
+			// The difference line has data from periods[1]-1 on. Its smoothed signal needs
+			// periods[0]-1 more entries, so it starts at periods[0]+periods[1]-2.
+			GetValueMaxMin((float[])GetItem(m_data, 0), periods[1] - 1);
+			GetValueMaxMin((float[])GetItem(m_data, 1), periods[0] + periods[1] - 2);
+			DrawCoordinate(g, 2, 1);
+			DrawLine(g, (float[])GetItem(m_data, 0), periods[1] - 1, rhColor.clIndicator[0]);
+			DrawLine(g, (float[])GetItem(m_data, 1), periods[0] + periods[1] - 2, rhColor.clIndicator[1]);
+			DrawUserAnalyTechLines(g);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void DrawGrid(System.Drawing.Graphics a)
+		{
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void Calculate()
+		{
+			// Two arrays: the difference of the two closing averages, then its signal line.
+			m_data = new ArrayList();
+			for (int a = 0; a < 2; a++)
+			{
+				AddItem(m_data, new float[GetCount(m_kData)]);
+			}
+
+			if (base.m_kData == null)
+			{
+				return;
+			}
+
+			if (!(m_kData.Count() > 0))
+			{
+				return;
+			}
+
+			int b = periods[0];
+			int c = periods[1];
+			// If there are fewer candles than the longer period, both arrays stay all zero.
+			if (GetCount(m_kData) < MaxOf(b, c))
+			{
+				return;
+			}
+
+			for (int e = 0; e < 2; e++)
+			{
+				SetItem(m_data, e, new float[GetCount(m_kData)]);
+			}
+
+			// f first holds the periods[0] close average and g the periods[1] one. After the loop,
+			// f holds their difference and g is overwritten with the signal.
+			float[] f = (float[])GetItem(m_data, 0);
+			float[] g = (float[])GetItem(m_data, 1);
+			AverageClose(periods[0], f);
+			AverageClose(periods[1], g);
+			// Starts at periods[1]-1, the first index where the periods[1] average exists.
+			for (int n = periods[1] - 1; n < GetCount(m_kData); n++)
+			{
+				f[n] -= g[n];
+			}
+
+			// The signal is the periods[0] average of the difference, taken from where the
+			// difference begins.
+			AverageRange(periods[1] - 1, GetCount(m_kData), periods[0], f, g);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void CalculateGrid(object a)
+		{
+			((BellaTix.INBKLine.Views.PELVONORGrid)a).Calculate();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static object GetItem(object a, int b)
+		{
+			return ((System.Collections.ArrayList)a)[b];
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static int GetCount(object a)
+		{
+			return ((System.Collections.Generic.List<BellaTix.INBKLineItemModel>)a).Count;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static int AddItem(object a, object b)
+		{
+			return ((System.Collections.ArrayList)a).Add(b);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static int MaxOf(int a, int b)
+		{
+			return System.Math.Max(a, b);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetItem(object a, int b, object c)
+		{
+			((System.Collections.ArrayList)a)[b] = c;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void AverageRange(int begin, int iCount, int n, object a, object b)
+		{
+			BellaTix.INBKLine.Views.PELVONORGrid.Average(begin, iCount, n, (float[])a, (float[])b);
+		}
+    }
+}
