@@ -163,6 +163,7 @@ namespace Numerics {
         public LargeNumber ModPow(LargeNumber exponent, LargeNumber modulus) {
             LargeNumber result = new LargeNumber(Resources.Messages.q4D3k14rKE(1900));
             LargeNumber power = new LargeNumber(this);
+            exponent = new LargeNumber(exponent);
             while (IsZeroValue(exponent)) {
                 // A low bit of 1 multiplies the current power into the result. Each step reduces
                 // by modulus, so that intermediate products stay within 1024 bytes.

@@ -137,7 +137,7 @@ namespace ZenraTra
                 }
 
                 //wait for the connect callback to reset the flag
-                while (timedOut)
+                while (timedOut && bAlive)
                 {
                     Thread.Sleep(2000);
                 }
@@ -233,7 +233,7 @@ namespace ZenraTra
 
             // Clears any partial package from the old connection so it is not joined with data
             // from the new one.
-            pkgProcessor.DeleteAllSendPkgs();
+            pkgProcessor.Clear();
 
             isAsynConnectted = false;
             return Connect2Server();
@@ -534,21 +534,21 @@ namespace ZenraTra
                 Array.ConstrainedCopy(aRecvBuf, 0, destinationArray, 0, aRecvBufLength);
 
                 //append the received data to the buffered data
-                pkgProcessor.Write(destinationArray);
+                pkgProcessor.WriteBytes(destinationArray);
 
                 //length of all buffered data
-                int len = pkgProcessor.GetLength();
+                int len = pkgProcessor.Length;
 
                 //wait for the rest of the package header
                 if (len < 4) return;
 
                 //length of the first package
-                int pkgLen = BitConverter.ToUInt16(pkgProcessor.GetData(), 2);
+                int pkgLen = BitConverter.ToUInt16(pkgProcessor.GetBuffer(), 2);
 
                 //a package can not be shorter than its header, drop the broken data
                 if (pkgLen < 4)
                 {
-                    pkgProcessor.DeleteAllSendPkgs();
+                    pkgProcessor.Clear();
                     return;
                 }
 
@@ -556,7 +556,7 @@ namespace ZenraTra
                 {
                     //exactly one complete package
                     Byte[] pkg = new Byte[pkgLen];
-                    Array.ConstrainedCopy(pkgProcessor.GetData(), 0, pkg, 0, pkgLen);
+                    Array.ConstrainedCopy(pkgProcessor.GetBuffer(), 0, pkg, 0, pkgLen);
 
                     //send the analyzed buffer to the higher request processor and response 
                     if (socketDataArrival != null)
@@ -566,7 +566,7 @@ namespace ZenraTra
                         socketDataArrival(pkg);
                     }
 
-                    pkgProcessor.DeleteAllSendPkgs();
+                    pkgProcessor.Clear();
                 }
                 else if (len > pkgLen)
                 {
@@ -582,7 +582,7 @@ namespace ZenraTra
                         //wait for the rest of the package header
                         if (len - baseIndex < 4) break;
 
-                        int curLen = BitConverter.ToUInt16(pkgProcessor.GetData(), baseIndex + 2);
+                        int curLen = BitConverter.ToUInt16(pkgProcessor.GetBuffer(), baseIndex + 2);
 
                         //a package can not be shorter than its header, drop the rest of the data
                         if (curLen < 4)
@@ -598,7 +598,7 @@ namespace ZenraTra
 
                         //extract the received pkg information to the new memory
                         Byte[] pkg = new Byte[curLen];
-                        Array.ConstrainedCopy(pkgProcessor.GetData(), baseIndex, pkg, 0, curLen);
+                        Array.ConstrainedCopy(pkgProcessor.GetBuffer(), baseIndex, pkg, 0, curLen);
 
                         //send the analyzed buffer to the higher request processor and response 
                         if (socketDataArrival != null)
@@ -612,17 +612,17 @@ namespace ZenraTra
 
                     if (len - baseIndex <= 0)
                     {
-                        pkgProcessor.DeleteAllSendPkgs();
+                        pkgProcessor.Clear();
                     }
                     else
                     {
                         //keep the tail pkg for the next receiving
                         Byte[] tailbuffer = new Byte[len - baseIndex];
-                        // The tail is copied out before DeleteAllSendPkgs so it survives the clear
+                        // The tail is copied out before Clear so it survives the clear
                         // and is joined with the next read.
-                        Array.ConstrainedCopy(pkgProcessor.GetData(), baseIndex, tailbuffer, 0, len - baseIndex);
-                        pkgProcessor.DeleteAllSendPkgs();
-                        pkgProcessor.Write(tailbuffer);
+                        Array.ConstrainedCopy(pkgProcessor.GetBuffer(), baseIndex, tailbuffer, 0, len - baseIndex);
+                        pkgProcessor.Clear();
+                        pkgProcessor.WriteBytes(tailbuffer);
                     }
                 }
             }
