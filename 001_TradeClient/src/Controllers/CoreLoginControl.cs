@@ -1,4 +1,3 @@
-using PELVONOR.NetWork;
 using LitJson;
 using System;
 using System.Collections.Generic;
@@ -6,14 +5,13 @@ using System.Text;
 using TradeClient.Utils;
 using PELVONOR.UI;
 using TradeClient.NetWork;
-using TradeClient.NetWork.HttpMessage;
+using static TradeClient.NetWork.IPRCommunication;
 using TradeClient.DataCenter;
 using TradeClient.UserInterface;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Windows;
 using BellaTix;
 using System.Windows.Shell;
-using TC.core;
 using TradeClient.UserInterface.ModifyInfo;
 using TradeClient.UserInterface.CommonTrade;
 
@@ -180,7 +178,7 @@ namespace TradeClient.Controllers
         {
             if (isConnected)
             {
-                IPRRequstManager.SharedQuotRequestManager.QuotLogin("hquser", "<QUOT_PASSWORD>");
+                IPRRequstManager.SharedQuotRequestManager.QuotLogin(IPRConfig.QUOT_USER, IPRConfig.QUOT_PASS);
             }
             else
             {
@@ -285,7 +283,7 @@ namespace TradeClient.Controllers
             IPRRequstManager.SharedTraderRequestManager.TSShutDown();
         }
 
-        internal void SelectUserInfo(PELVONORHttpManager.OnSuccessEventHandle succHander, PELVONORHttpManager.OnFailedEventHandle failHander)
+        internal void SelectUserInfo(HttpManager.OnSuccessEventHandle succHander, HttpManager.OnFailedEventHandle failHander)
         {
             long tId = AppDataCenter.SharedInstance.TraderId;
             if (tId < 1)
@@ -301,9 +299,9 @@ namespace TradeClient.Controllers
             string str = jsonData.ToJson();
             byte[] body = Encoding.UTF8.GetBytes(str);
             var b1 = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 165, "TC");
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(b1));
-            PELVONORHttpManager.getHttpManager().OnSuccess += succHander;
-            PELVONORHttpManager.getHttpManager().OnFailed += failHander;
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(b1));
+            HttpManager.getHttpManager().OnSuccess += succHander;
+            HttpManager.getHttpManager().OnFailed += failHander;
         }
 
         internal string GetTSLoginErrString(uint mErr)
@@ -387,36 +385,36 @@ namespace TradeClient.Controllers
             return string.Format("{0}(Q{1})", errMsg, mErr);
         }
 
-        internal void SendPhoneVerifyCode(string phoneNum, PELVONORHttpManager.OnSuccessEventHandle succHander, PELVONORHttpManager.OnFailedEventHandle failHander)
+        internal void SendPhoneVerifyCode(string phoneNum, HttpManager.OnSuccessEventHandle succHander, HttpManager.OnFailedEventHandle failHander)
         {
             var requestStr = Encoding.Default.GetString(IPRUtil.BuildBodyWithKeyValue("phone", phoneNum));
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_MESSAGE_VERFIY_URL, requestStr);
-            PELVONORHttpManager.getHttpManager().OnSuccess += succHander;
-            PELVONORHttpManager.getHttpManager().OnFailed += failHander;
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_MESSAGE_VERFIY_URL, requestStr);
+            HttpManager.getHttpManager().OnSuccess += succHander;
+            HttpManager.getHttpManager().OnFailed += failHander;
         }
 
-        internal void VerifyPhoneCode(string phoneNum, string code, PELVONORHttpManager.OnSuccessEventHandle succHander,
-            PELVONORHttpManager.OnFailedEventHandle failHander)
+        internal void VerifyPhoneCode(string phoneNum, string code, HttpManager.OnSuccessEventHandle succHander,
+            HttpManager.OnFailedEventHandle failHander)
         {
             Dictionary<String, String> keyValues = new Dictionary<string, string>();
             keyValues["phone"] = phoneNum;
             keyValues["code"] = code;
             var requestStr = Encoding.Default.GetString(IPRUtil.BuildBodyWithKeyValue(keyValues));
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_MESSAGE_VERFIY_CODE_URL, requestStr);
-            PELVONORHttpManager.getHttpManager().OnSuccess += succHander;
-            PELVONORHttpManager.getHttpManager().OnFailed += failHander;
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_MESSAGE_VERFIY_CODE_URL, requestStr);
+            HttpManager.getHttpManager().OnSuccess += succHander;
+            HttpManager.getHttpManager().OnFailed += failHander;
         }
 
-        internal void SelectSystemPublish(PELVONORHttpManager.OnSuccessEventHandle succHander, PELVONORHttpManager.OnFailedEventHandle failHander)
+        internal void SelectSystemPublish(HttpManager.OnSuccessEventHandle succHander, HttpManager.OnFailedEventHandle failHander)
         {
             JsonData jsonData = new JsonData();
             jsonData["Choosed"] = true;
             string str = jsonData.ToJson();
             byte[] body = Encoding.UTF8.GetBytes(str);
             var b1 = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 176, "");
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(b1));
-            PELVONORHttpManager.getHttpManager().OnSuccess += succHander;
-            PELVONORHttpManager.getHttpManager().OnFailed += failHander;
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(b1));
+            HttpManager.getHttpManager().OnSuccess += succHander;
+            HttpManager.getHttpManager().OnFailed += failHander;
         }
 
         public void UpLoadLocalInfo(string username, string ip, string mac)

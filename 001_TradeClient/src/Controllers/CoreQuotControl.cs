@@ -6,9 +6,8 @@ using TradeClient.Model;
 using System.Collections.ObjectModel;
 using TradeClient.NetWork;
 using TradeClient.DataCenter;
-using TradeClient.NetWork.IPRCommunication;
+using static TradeClient.NetWork.IPRCommunication;
 using TradeClient.Utils;
-using TradeClient.Views;
 using TradeClient.UserInterface;
 
 namespace TradeClient.Controllers

@@ -1,21 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TradeClient.NetWork.IPRCommunication;
+using TradeClient.NetWork;
+using static TradeClient.NetWork.IPRCommunication;
 using PELVONOR;
 using TradeClient.Model;
 using TradeClient.Utils;
 using TradeClient.UserInterface;
-using TradeClient.UserInterface.CustomControls;
 using TradeClient.UserInterface.CustomViews;
-using TradeClient.Enums;
 using Newtonsoft.Json;
-using TradeClient.NetWork.IPRRequstManager;
-using TradeClient.UserInterface.CoreWare;
 using TradeClient.UserInterface.KLine;
 using BellaTix;
 using BellaTix.DataSource;
-using TradeClient.NetWork.Handlers;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -334,7 +330,7 @@ namespace TradeClient.DataCenter
                     objWareQuot.Turnove = wareQuotModel.m_nTurnove;
                     objWareQuot.PrePrice = (int)wareQuotModel.m_nPrePrice;
                     objWareQuot.TotalShare = wareQuotModel.m_nTotalShare;
-                    PELVONORDataSourceCenter.SharedInstance.AppendWareQout(objWareQuot, false);//刷新折线图
+                    PELVONORDataSourceCenter.SharedInstance.AppendWareQout(objWareQuot);//刷新折线图
                 }
                 #endregion
 
@@ -372,9 +368,9 @@ namespace TradeClient.DataCenter
             if (result == null || result.Count <= 1)
             {
 
-                QuotRequestManager.SharedQuotRequestManager.QuotWareTrend(wareId, period, 0, (short)IPRConfig.ReqKLineCount);
+                IPRRequstManager.SharedQuotRequestManager.QuotWareTrend(wareId, period, 0, (short)IPRConfig.ReqKLineCount);
 
-                QuotRequestManager.SharedQuotRequestManager.QuotWareTrendHistory(wareId, period, 0, (short)IPRConfig.ReqKLineCount);
+                IPRRequstManager.SharedQuotRequestManager.QuotWareTrendHistory(wareId, period, 0, (short)IPRConfig.ReqKLineCount);
             }
             else
             {
@@ -399,7 +395,7 @@ namespace TradeClient.DataCenter
             {
             }
             else
-                QuotRequestManager.SharedQuotRequestManager.QuotWareTrend(wareId, period, 0, (short)IPRConfig.ReqKLineCount);
+                IPRRequstManager.SharedQuotRequestManager.QuotWareTrend(wareId, period, 0, (short)IPRConfig.ReqKLineCount);
         }
 
         /// <summary>
@@ -459,7 +455,7 @@ namespace TradeClient.DataCenter
 
         public void QuotWareTrendHistory(String ware, short period, UInt32 start, short count)
         {
-            QuotRequestManager.SharedQuotRequestManager.QuotWareTrendHistory(ware, period, start, count);
+            IPRRequstManager.SharedQuotRequestManager.QuotWareTrendHistory(ware, period, start, count);
         }
 
         #endregion
@@ -475,7 +471,7 @@ namespace TradeClient.DataCenter
         /// <param name="count">页记录数</param>
         public void SelectWareTick(String ware, short direct, UInt32 start, short count)
         {
-            QuotRequestManager.SharedQuotRequestManager.SelectWareTick(ware, direct, start, count);
+            IPRRequstManager.SharedQuotRequestManager.SelectWareTick(ware, direct, start, count);
         }
 
         #endregion

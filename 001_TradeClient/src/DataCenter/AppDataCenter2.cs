@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TradeClient.NetWork;
-using TradeClient.NetWork.IPRCommunication;
+using static TradeClient.NetWork.IPRCommunication;
 using TradeClient.Utils;
 using BellaTix;
 using BellaTix.DataSource;
@@ -85,6 +85,11 @@ namespace TradeClient.DataCenter
         public bool Is_First_Inout = false;
 
         public List<ActivityInfo> ActivityList = null;
+
+        /// <summary>
+        /// 当前行情页签是否为微型行情
+        /// </summary>
+        public bool IsMiniQuot = false;
 
         /// <summary>
         /// 默认的首页栏目列表
@@ -422,7 +427,7 @@ namespace TradeClient.DataCenter
                     wareQ.Turnove = wareQuotForLineChart.m_nTurnove;
                     wareQ.PrePrice = (int)wareQuotForLineChart.m_nPrePrice;
                     wareQ.TotalShare = wareQuotForLineChart.m_nTotalShare;
-                    PELVONORDataSourceCenter.SharedInstance.AppendWareQout(wareQ, false);
+                    PELVONORDataSourceCenter.SharedInstance.AppendWareQout(wareQ);
                 }
 
                 // The new quote is stored only after the tick and chart steps, because both read

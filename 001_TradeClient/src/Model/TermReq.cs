@@ -4,8 +4,6 @@ using System.Windows;
 
 
 using ZenraTra;
-using TradeCommon;
-using ProtocolBufferClass;
 using System.Windows.Controls;
 
 

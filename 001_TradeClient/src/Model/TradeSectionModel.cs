@@ -1,4 +1,4 @@
-using TradeClient.NetWork.IPRCommunication.QC_LOGIN_ANSW;
+using static TradeClient.NetWork.IPRCommunication.QC_LOGIN_ANSW;
 
 namespace TradeClient.Model
 {

@@ -826,6 +826,11 @@ namespace TradeClient.NetWork
             public long m_nID;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst=0x10)]
             public char[] m_cNickName;
+
+            /// <summary>
+            /// m_nType 取值：按交易商查询已成交、已撤单订单
+            /// </summary>
+            public const byte m_CANCEL_FLAT = (byte)IPRCommunication.EREQ_TYPE.ETYPE_TRADER;
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using ZenreRel;
 using TradeClient.Utils;
 using TradeClient.DataCenter;
 using PELVONOR;
-using IPRCommunication;
+using static TradeClient.NetWork.IPRCommunication;
 using PELVONOR.UI;
 using BellaTix.DataSource;
 using ZenraTra;
@@ -266,7 +266,7 @@ namespace TradeClient.NetWork
         {
             Thread thread = new Thread(() =>
             {
-                bool result = socketManager.send(data);
+                bool result = socketManager.Send2(data);
                 if (!result)
                 {
                     CCLog.Info("====IPRRequstManager===94行============发送失败！！");
@@ -285,7 +285,7 @@ namespace TradeClient.NetWork
         /// </summary>
         private void _SynSend(byte[] data)
         {
-            bool result = socketManager.send(data);
+            bool result = socketManager.Send2(data);
             if (!result)
             {
                 CCLog.Info("====IPRRequstManager===108行============发送失败！！");
@@ -857,7 +857,7 @@ namespace TradeClient.NetWork
         {
             CCLog.Info("==========处理行情登录请求了。。。。=============");
             QC_LOGIN_ANSW answ = (QC_LOGIN_ANSW)IPRUtil.BytesToStruct(data, typeof(QC_LOGIN_ANSW));
-            TradeClient.Controllers.CoreLoginControl2.SharedLoginControl.HandleQuotLoginAndInitMaket(answ);
+            TradeClient.Controllers.CoreLoginControl.SharedLoginControl.HandleQuotLoginAndInitMaket(answ);
 
             return 0;
         }
@@ -948,7 +948,7 @@ namespace TradeClient.NetWork
                 }
             }
 
-            TradeClient.Controllers.CoreLoginControl2.SharedLoginControl.SelectWaresQuot();
+            TradeClient.Controllers.CoreLoginControl.SharedLoginControl.HandleInitMarketDataReq();
 
             return 0;
         }
@@ -1027,7 +1027,7 @@ namespace TradeClient.NetWork
                         {
                             IsSelectFirst = false;
                             AppDataCenter2.SharedInstance.HandlerSelectQuotData(data);
-                            TradeClient.Controllers.CoreQuotControl2.GetInstance.HandleSelectWaresQuot();
+                            TradeClient.Controllers.CoreQuotControl.GetInstance.HandleSelectWaresQuot();
                         }
                         else
                         {

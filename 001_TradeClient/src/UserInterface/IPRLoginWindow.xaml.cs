@@ -227,7 +227,7 @@ namespace TradeClient.UserInterface
             {
                 CoreLoginControl.SharedLoginControl.UpLoadLocalInfo(traderId.ToString(),IPRConfig.LOCAL_OUT_IP,IPRConfig.LOCAL_MAC_IP);
                 IniFileConfig iniFileConfig = new IniFileConfig("QUAVOZA_client_True.ini");
-                iniFileConfig.IniWriteValue("USER", "NAME", PELVONOR.Utils.PELVONORBase64.EncodeBase64(this._username));
+                iniFileConfig.IniWriteValue("USER", "NAME", ZenreRel.PELVONORBase64.EncodeBase64(this._username));
 
                 if(RemeberPasswdCheckBox.IsChecked != null && (bool)RemeberPasswdCheckBox.IsChecked)
                     iniFileConfig.IniWriteValue("USER", "PAS",ZenreRel.INBAES.EncryptToBase64String(this._password));

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using PELVONOR;
-using PELVONOR.NetWork;
+using TradeClient.NetWork;
 using PELVONOR.Utils;
 using PELVONOR.UI;
 using TradeClient.Controllers;
@@ -85,8 +85,8 @@ namespace TradeClient.UserInterface
             // with the system ANSI code page.
             var dataStr = Encoding.Default.GetString(dataB);
 
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
-            PELVONORHttpManager.getHttpManager().OnSuccess += (ret, data) => {
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
+            HttpManager.getHttpManager().OnSuccess += (ret, data) => {
                 // Responses arrive compressed and must be decompressed before the body JSON can be
                 // extracted.
                 data = IPRUtil.Decompress(data);
@@ -115,7 +115,7 @@ namespace TradeClient.UserInterface
                 }
                 
             };
-            PELVONORHttpManager.getHttpManager().OnFailed += (string a) => {
+            HttpManager.getHttpManager().OnFailed += (string a) => {
                 busyCtrl.IsBusy = false;
             };
         }
@@ -132,8 +132,8 @@ namespace TradeClient.UserInterface
             byte[] dataB = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(jsonB, (byte)REQUEST_CODE.REQUEST_CODE_GET_BANK_LIST, "");
             var dataStr = Encoding.Default.GetString(dataB);
 
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
-            PELVONORHttpManager.getHttpManager().OnSuccess += (ret, data) => {
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
+            HttpManager.getHttpManager().OnSuccess += (ret, data) => {
                 busyCtrl.IsBusy = false;
                 data = IPRUtil.Decompress(data);
 
@@ -164,7 +164,7 @@ namespace TradeClient.UserInterface
                 }
 
             };
-            PELVONORHttpManager.getHttpManager().OnFailed += (string a) => {
+            HttpManager.getHttpManager().OnFailed += (string a) => {
                 busyCtrl.IsBusy = false;
             };
         }
@@ -188,8 +188,8 @@ namespace TradeClient.UserInterface
             byte[] dataB = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(jsonB, (byte)REQUEST_CODE.REQUEST_CODE_SERVER_UPDATE_CHECK_DATA, "search");
             var dataStr = Encoding.Default.GetString(dataB);
 
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
-            PELVONORHttpManager.getHttpManager().OnSuccess += (retMsg, dataBytes) => {
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
+            HttpManager.getHttpManager().OnSuccess += (retMsg, dataBytes) => {
                 busyCtrl.IsBusy = false;
                 dataBytes = IPRUtil.Decompress(dataBytes);
 
@@ -204,7 +204,7 @@ namespace TradeClient.UserInterface
                 }
 
             };
-            PELVONORHttpManager.getHttpManager().OnFailed += (a) => {
+            HttpManager.getHttpManager().OnFailed += (a) => {
                 busyCtrl.IsBusy = false;
             };
             busyCtrl.IsBusy = true;
@@ -435,8 +435,8 @@ namespace TradeClient.UserInterface
             // requests, which use the ANSI code page.
             var dataStr = Encoding.UTF8.GetString(dataB);
 
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
-            PELVONORHttpManager.getHttpManager().OnSuccess += (retMsg,dataBytes) => {
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, dataStr);
+            HttpManager.getHttpManager().OnSuccess += (retMsg,dataBytes) => {
 
                 dataBytes = IPRUtil.Decompress(dataBytes);
                 busyCtrl.IsBusy = false;
@@ -454,7 +454,7 @@ namespace TradeClient.UserInterface
 
             };
 
-            PELVONORHttpManager.getHttpManager().OnFailed += (failMsg) => {
+            HttpManager.getHttpManager().OnFailed += (failMsg) => {
                 busyCtrl.IsBusy = false;
                 IPRApp.SharedInstance.ShowAlert("注册失败，" + failMsg);
             };

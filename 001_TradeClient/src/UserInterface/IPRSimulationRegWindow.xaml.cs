@@ -6,7 +6,7 @@ using TradeClient.UserInterface.CustomViews;
 using LitJson;
 using TradeClient.Model;
 using PELVONOR;
-using PELVONOR.NetWork;
+using TradeClient.NetWork;
 using PELVONOR.Utils;
 using System.Text;
 using System.ComponentModel;
@@ -294,10 +294,10 @@ namespace TradeClient.UserInterface
             PELVONORLog.Info("Json字节数：" + jsonBytes.Length);
             byte type = 0x1A;
             byte[] bodyData = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(jsonBytes,type, "");
-            PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.UTF8.GetString(bodyData));
+            HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.UTF8.GetString(bodyData));
             // Both success and failure show the result screen, because the account details already
             // came from the trading server.
-            PELVONORHttpManager.getHttpManager().OnSuccess += (retMsg, dataBytes) =>
+            HttpManager.getHttpManager().OnSuccess += (retMsg, dataBytes) =>
             {
                 dataBytes = IPRUtil.Decompress(dataBytes);
                 string bodyJson = IPRUtil.ParseBodyJsonString(dataBytes);
@@ -306,7 +306,7 @@ namespace TradeClient.UserInterface
                 UpdateForRegisterSuccess();
             };
 
-            PELVONORHttpManager.getHttpManager().OnFailed += (failMsg) =>
+            HttpManager.getHttpManager().OnFailed += (failMsg) =>
             {
                 busyCtrl.IsBusy = false;
                 UpdateForRegisterSuccess();

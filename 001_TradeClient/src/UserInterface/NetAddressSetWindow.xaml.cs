@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using PELVONORLib;
-using WPFCustomMessageBox;
 using TradeClient.Controllers;
 using TradeClient.Utils;
 using TradeClient.DataCenter;

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using TradeClient.NetWork;
 using TradeClient.Controllers;
-using TradeClient.NetWork.IPRCommunication;
+using static TradeClient.NetWork.IPRCommunication;
 using TradeClient.Model;
 using TradeClient.Utils;
 using System.Security.Cryptography;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using TradeClient.LocalResources;
 
 namespace TradeClient.UserInterface.CustomViews
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using TradeClient.Controllers;
-using TradeClient.Controllers.Message;
-using TradeClient.Models;
 using TradeClient.UserInterface;
 using TradeClient.Utils;
 using PELVONOR;

@@ -6,19 +6,17 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using PELVONOR.NetWork;
 using LitJson;
 using TradeClient.Controllers;
 using TradeClient.DataCenter;
 using TradeClient.Model;
 using TradeClient.UserInterface.CustomViews;
-using TradeClient.UserInterface.MainView;
 using TradeClient.Utils;
 using System.Text;
 using INBUI.CustomControl;
 using ZenreRel;
 using TradeClient.NetWork;
-using TradeClient.NetWork.IPRHttpStruct;
+using static TradeClient.NetWork.IPRHttpStruct;
 using System.ComponentModel;
 using System.Security.Cryptography;
 using System.Windows.Media.Animation;
@@ -563,8 +561,8 @@ namespace TradeClient.UserInterface.InOutManager
 
                                     IPRMainWindow.SharedInstance.busyCtrl.IsBusy = true;
                                     IPRMainWindow.SharedInstance.busyCtrl.Text = "正在交易...";
-                                    PELVONORHttpManager.getHttpManager().startHttpRequest(url, System.Text.Encoding.Default.GetString(bodyByte));
-                                    PELVONORHttpManager.getHttpManager().OnSuccess += (ioRetMsg, ioDataBytes) =>
+                                    HttpManager.getHttpManager().startHttpRequest(url, System.Text.Encoding.Default.GetString(bodyByte));
+                                    HttpManager.getHttpManager().OnSuccess += (ioRetMsg, ioDataBytes) =>
                                     {
                                         IPRMainWindow.SharedInstance.busyCtrl.IsBusy = false;
                                         string jsonString;
@@ -588,7 +586,7 @@ namespace TradeClient.UserInterface.InOutManager
                                             }
                                         }
                                     };
-                                    PELVONORHttpManager.getHttpManager().OnFailed += (ioFailedResultms) =>
+                                    HttpManager.getHttpManager().OnFailed += (ioFailedResultms) =>
                                     {
                                         IPRMainWindow.SharedInstance.busyCtrl.IsBusy = false;
                                     };
@@ -683,8 +681,8 @@ namespace TradeClient.UserInterface.InOutManager
                                         byte[] send = System.Text.Encoding.UTF8.GetBytes(data);
                                         byte[] bodyByte = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(send, 137, "TC");
                                         IPRUtil.RequestWaitLoading(busyCtrl,"正在交易...");
-                                        PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_OUT_MONEY_URL, System.Text.Encoding.Default.GetString(bodyByte));
-                                        PELVONORHttpManager.getHttpManager().OnSuccess += (ioRetMsg, ioDataBytes) =>
+                                        HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_OUT_MONEY_URL, System.Text.Encoding.Default.GetString(bodyByte));
+                                        HttpManager.getHttpManager().OnSuccess += (ioRetMsg, ioDataBytes) =>
                                         {
                                             IPRUtil.HandlerResultWaitLoading(busyCtrl);
                                             String jsonString = IPRUtil.ParseBodyJsonString(IPRUtil.Decompress(ioDataBytes));
@@ -697,7 +695,7 @@ namespace TradeClient.UserInterface.InOutManager
                                                 this.Inout_Type_Click(Today_Inout, null);
                                             }
                                         };
-                                        PELVONORHttpManager.getHttpManager().OnFailed += (ioFailedResultms) =>
+                                        HttpManager.getHttpManager().OnFailed += (ioFailedResultms) =>
                                         {
                                             IPRUtil.HandlerResultWaitLoading(busyCtrl);
                                         };

@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using TradeClient.UserInterface.CustomViews;
-using TradeClient.Utils.SystemUtil;
 using TradeClient.DataCenter;
-using TradeClient.NetComm.TCP;
 using TradeClient.Utils;
 
 namespace TradeClient.UserInterface.InOutManager

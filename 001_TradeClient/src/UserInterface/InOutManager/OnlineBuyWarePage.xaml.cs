@@ -13,7 +13,6 @@ using TradeClient.DataCenter;
 using TradeClient.UserInterface.CustomViews;
 using TradeClient.Utils;
 using TradeClient.UserInterface.SelectFunction;
-using TradeClient.UserInterface.InOutMoney;
 using TradeClient.NetWork;
 using INBUI.CustomControl;
 

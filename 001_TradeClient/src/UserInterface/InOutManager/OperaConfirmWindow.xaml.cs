@@ -1,15 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using TradeClient.DataManager;
 using TradeClient.Utils;
-using TradeClient.Language;
-using TradeClient.ExtendComponent;
 using TradeClient.UserInterface.CustomViews;
-using TradeClient.UserInterface.TopMenu.Wallet;
-using TradeClient.UserInterface.CustomViews.DataGridViewCustom;
-using TradeClient.Event;
-using MyResources;
-using TradeClient.UserInterface.CustomViews.ComboCheckBox;
 
 namespace TradeClient.UserInterface.InOutManager
 {

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using Newtonsoft.Json;
 using LitJson;
 using PELVONOR.Utils;
-using PELVONOR.NetWork;
+using TradeClient.NetWork;
 using TradeClient.Utils;
 using TradeClient.DataCenter;
 using TradeClient.Model;
@@ -104,8 +104,8 @@ namespace TradeClient.UserInterface.ModifyInfo
                 var body = Encoding.UTF8.GetBytes(jsonData.ToJson());
                 var b = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 165, "TC");
 
-                PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.Default.GetString(b));
-                PELVONORHttpManager.getHttpManager().OnSuccess += (result, temp) =>
+                HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.Default.GetString(b));
+                HttpManager.getHttpManager().OnSuccess += (result, temp) =>
                 {
                     // The response must be decompressed before the JSON body can be parsed out of
                     // it.
@@ -119,7 +119,7 @@ namespace TradeClient.UserInterface.ModifyInfo
                         UpdateWithUserInfo();
                     }
                 };
-                PELVONORHttpManager.getHttpManager().OnFailed += (a) =>
+                HttpManager.getHttpManager().OnFailed += (a) =>
                 {
                     // On failure, fill the UI from whatever is cached. When the cache is null,
                     // this clears the fields.
@@ -396,8 +396,8 @@ namespace TradeClient.UserInterface.ModifyInfo
                     // Request type 27 with the "TC" prefix.
                     var b = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 27, "TC");
 
-                    PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.Default.GetString(b));
-                    PELVONORHttpManager.getHttpManager().OnSuccess += (result, temp) =>
+                    HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.Default.GetString(b));
+                    HttpManager.getHttpManager().OnSuccess += (result, temp) =>
                     {
                         temp = IPRUtil.Decompress(temp);
                         String jsonStr = IPRUtil.ParseBodyJsonString(temp);
@@ -410,7 +410,7 @@ namespace TradeClient.UserInterface.ModifyInfo
                             IPRApp.SharedInstance.ShowAlert("修改成功");
                         }
                     };
-                    PELVONORHttpManager.getHttpManager().OnFailed += (a) =>
+                    HttpManager.getHttpManager().OnFailed += (a) =>
                     {
                         UpdateWithUserInfo();
                         IPRApp.SharedInstance.ShowAlert("网络错误，请检查网络");

@@ -14,12 +14,8 @@ using PELVONOR.Utils;
 using TradeClient.Model;
 using TradeClient.Controllers;
 using INBUI.CustomControl;
-using Plot2D.Panels;
-using Plot2D;
 using System.Windows.Media.Animation;
-using TradeClient.Models;
 using Microsoft.Win32;
-using TradeClient.UserInterface.SearchStock;
 
 namespace TradeClient.UserInterface.SelectFunction
 {
@@ -300,11 +296,11 @@ namespace TradeClient.UserInterface.SelectFunction
             byte[] ssData = System.Text.Encoding.UTF8.GetBytes(strJson);
             byte[] buffer = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(ssData, 43, "TC");
 
-            PELVONOR.NetWork.PELVONORHttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(buffer));
+            TradeClient.NetWork.HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(buffer));
             // Removing and then adding keeps exactly one subscription of this handler, however
             // many pages or searches are requested.
-            PELVONOR.NetWork.PELVONORHttpManager.getHttpManager().OnSuccess -= DidFinishedRegRequest;
-            PELVONOR.NetWork.PELVONORHttpManager.getHttpManager().OnSuccess += DidFinishedRegRequest;
+            TradeClient.NetWork.HttpManager.getHttpManager().OnSuccess -= DidFinishedRegRequest;
+            TradeClient.NetWork.HttpManager.getHttpManager().OnSuccess += DidFinishedRegRequest;
         }
 
         private void DidFinishedRegRequest(string result, byte[] temp)

@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Xps.Packaging;
 using TradeClient.Controllers;
 using TradeClient.DataCenter;
-using TradeClient.Languages;
 using TradeClient.Model;
 using TradeClient.UserInterface.CustomViews;
 using TradeClient.Utils;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TradeClient.DataManager;
 using TradeClient.Utils;
 using TradeClient.UserInterface.CustomViews;
 

@@ -1,6 +1,3 @@
-using GARROBEX.AppCenter.MsgCore.DataOut;
-using GARROBEX.ProtocolBuffer;
-using PELVONORLib.Logger;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -390,10 +387,10 @@ namespace TradeClient.UserInterface.TopMenu.Price
                             // must still be an integer, since int.Parse throws on anything else.
                             if (item.Tag != null && !string.IsNullOrEmpty(item.Tag.ToString()) && int.Parse(item.Tag.ToString()) == 1)
                             {
-                                MiniAppCenter.SharedInstance.IsMiniQuot = true;
+                                AppDataCenter2.SharedInstance.IsMiniQuot = true;
                             }
                             else
-                                MiniAppCenter.SharedInstance.IsMiniQuot = false;
+                                AppDataCenter2.SharedInstance.IsMiniQuot = false;
 
                             // Every tab added on this page holds a WareQuotListControl; a tab with
                             // other content would make quotList null and the next line throw.
@@ -552,7 +549,7 @@ namespace TradeClient.UserInterface.TopMenu.Price
 
                     // The flag was set when the tab was chosen, so the chart page is handed to the
                     // data center that feeds that tab's quotes.
-                    if (MiniAppCenter.SharedInstance.IsMiniQuot)
+                    if (AppDataCenter2.SharedInstance.IsMiniQuot)
                         AppDataCenter2.SharedInstance.KLineCtrl = kLinePage;
                     else
                         AppDataCenter.SharedInstance.KLineCtrl = kLinePage;

@@ -1,0 +1,128 @@
+using TradeClient.Utils;
+using static TradeClient.NetWork.IPRCommunication;
+
+namespace TradeClient.Model
+{
+    /// <summary>
+    /// 行情列表、报价盘和下单用的商品：代码、名称、涨跌停与最小变动价（来自 Ware），
+    /// 最新行情（来自 WareQuotModel，价格为显示值），可买可卖数量
+    /// </summary>
+    public class CoreWareModel : NotifyProperty
+    {
+        public string M_cWare { get; set; }
+
+        public string M_nWareName { get; set; }
+
+        public bool IsIndexMarketWare { get; set; }
+
+        public string M_nUpLimitPrice { get; set; }
+
+        public string M_nDwLimitPrice { get; set; }
+
+        /// <summary>
+        /// 最小变动价（协议值）
+        /// </summary>
+        public int m_nMinOrderPrice { get; set; }
+
+        public string M_nBuyQuantity { get; set; }
+
+        public string M_nSaleQuantity { get; set; }
+
+        public string M_nNewPrice { get; set; }
+
+        public string M_nPrePrice { get; set; }
+
+        public string M_nOpenPrice { get; set; }
+
+        public string M_nHighPrice { get; set; }
+
+        public string M_nLowPrice { get; set; }
+
+        /// <summary>
+        /// 涨跌
+        /// </summary>
+        public string M_nUpGad { get; set; }
+
+        /// <summary>
+        /// 涨幅（%）
+        /// </summary>
+        public string M_nIncrease { get; set; }
+
+        public string M_nContQty { get; set; }
+
+        public string M_nMoney { get; set; }
+
+        public string M_nBidPrice1 { get; set; }
+
+        public string M_nBidQty1 { get; set; }
+
+        public string M_nOfferPrice1 { get; set; }
+
+        public string M_nOfferQty1 { get; set; }
+
+        /// <summary>
+        /// 卖一价（协议值）
+        /// </summary>
+        public double M_nOfferPrice1_Double { get; set; }
+
+        public string M_nTime { get; set; }
+
+        private int increase;
+
+        public void SetWareInitInfo(QC_INIT_WARE_ANSW.Ware ware)
+        {
+            M_nUpLimitPrice = IPRUtil.GetShowPriceString(ware.m_nUpLimitPrice.ToString());
+            M_nDwLimitPrice = IPRUtil.GetShowPriceString(ware.m_nDwLimitPrice.ToString());
+            m_nMinOrderPrice = ware.m_nMinOrderPrice;
+        }
+
+        /// <summary>
+        /// 用最新行情更新，并通知界面刷新
+        /// </summary>
+        public void SetCoreWarePropertys(WareQuotModel quot)
+        {
+            if (quot == null)
+            {
+                return;
+            }
+            M_nNewPrice = Price(quot.m_nNewPrice);
+            M_nPrePrice = Price(quot.m_nPrePrice);
+            M_nOpenPrice = Price(quot.m_nOpenPrice);
+            M_nHighPrice = Price(quot.m_nHighPrice);
+            M_nLowPrice = Price(quot.m_nLowPrice);
+            M_nUpGad = IPRUtil.GetShowPriceString(quot.m_nUpGad.ToString());
+            M_nIncrease = IPRUtil.GetShowPriceString(quot.m_nIncrease.ToString(), 100) + "%";
+            increase = quot.m_nIncrease;
+            M_nContQty = quot.m_nContQty.ToString();
+            M_nMoney = IPRUtil.GetShowPriceString(quot.m_nMoney.ToString());
+            M_nBidPrice1 = Price(First(quot.m_nBidPrice));
+            M_nBidQty1 = First(quot.m_nBidQty).ToString();
+            M_nOfferPrice1 = Price(First(quot.m_nOfferPrice));
+            M_nOfferQty1 = First(quot.m_nOfferQty).ToString();
+            M_nOfferPrice1_Double = First(quot.m_nOfferPrice);
+            M_nTime = IPRUtil.StringTimeHHMMSSFromInt((int)quot.m_nTime);
+            OnChangedProperties(null);
+        }
+
+        /// <summary>
+        /// 按涨幅从高到低
+        /// </summary>
+        public static int CompareWithIncrease(CoreWareModel a, CoreWareModel b)
+        {
+            return b.increase.CompareTo(a.increase);
+        }
+
+        private static uint First(uint[] values)
+        {
+            return values != null && values.Length > 0 ? values[0] : 0;
+        }
+
+        /// <summary>
+        /// 0 价显示为 IPRConfig.QUOT_PRICE_ZERO
+        /// </summary>
+        private static string Price(uint price)
+        {
+            return price == 0 ? IPRConfig.QUOT_PRICE_ZERO : IPRUtil.GetShowPriceString(price.ToString());
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using INBUI.CustomControl;
+using PELVONOR.UI;
+using TradeClient.Model;
+using TradeClient.UserInterface.CustomViews;
+
+namespace TradeClient.Utils
+{
+    /// <summary>
+    /// 界面相关的工具方法
+    /// </summary>
+    public static partial class IPRUtil
+    {
+        #region 界面线程
+
+        private static void InvokeInUIThread(Action action, bool wait)
+        {
+            Application app = Application.Current;
+            if (app == null || app.Dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else if (wait)
+            {
+                app.Dispatcher.Invoke(action);
+            }
+            else
+            {
+                app.Dispatcher.BeginInvoke(action);
+            }
+        }
+
+        public static void DoActionInUIThread(Action action)
+        {
+            InvokeInUIThread(action, true);
+        }
+
+        public static void MainThreadInvoke(Action action)
+        {
+            InvokeInUIThread(action, true);
+        }
+
+        public static void DoBeginInvokeInUIThread(Action action)
+        {
+            InvokeInUIThread(action, false);
+        }
+
+        public static void RunOnUIThread(Action action)
+        {
+            INBUIHelper.RunOnUIThread(action);
+        }
+
+        #endregion
+
+        #region 窗口与提示
+
+        /// <summary>
+        /// 显示窗口；window 为空或已关闭时新建。className 为同类窗口的名字，已打开时激活它
+        /// </summary>
+        public static void ShowWindow<T>(ref T window, string className) where T : Window, new()
+        {
+            T opened = Application.Current.Windows.OfType<T>().FirstOrDefault(w => w.GetType().Name == className);
+            window = opened ?? new T();
+            window.Show();
+            window.Activate();
+        }
+
+        public static bool IsConfirm(string content, string title)
+        {
+            return MessageBox.Show(content, title, MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK;
+        }
+
+        public static void RequestWaitLoading(BusyIndicator busy, string text)
+        {
+            busy.Text = text;
+            busy.IsBusy = true;
+        }
+
+        public static void HandlerResultWaitLoading(BusyIndicator busy)
+        {
+            busy.IsBusy = false;
+        }
+
+        public static ContextMenu CreateContextMenu(Dictionary<string, RoutedEventHandler> items, bool isOpen)
+        {
+            ContextMenu menu = new ContextMenu();
+            foreach (KeyValuePair<string, RoutedEventHandler> item in items)
+            {
+                MenuItem menuItem = new MenuItem { Header = item.Key };
+                menuItem.Click += item.Value;
+                menu.Items.Add(menuItem);
+            }
+            menu.IsOpen = isOpen;
+            return menu;
+        }
+
+        /// <summary>
+        /// 列表中鼠标位置下的数据项，没有时为 null
+        /// </summary>
+        public static object GetElementFromPoint(ItemsControl itemsControl, Point point)
+        {
+            DependencyObject element = itemsControl.InputHitTest(point) as DependencyObject;
+            while (element != null && element != itemsControl)
+            {
+                object item = itemsControl.ItemContainerGenerator.ItemFromContainer(element);
+                if (item != DependencyProperty.UnsetValue)
+                {
+                    return item;
+                }
+                element = VisualTreeHelper.GetParent(element);
+            }
+            return null;
+        }
+
+        #endregion
+
+        #region 下拉框与分页
+
+        /// <summary>
+        /// 以名称显示、以编码为值填充下拉框，选中第一项
+        /// </summary>
+        public static void InitComboxOfConfig(ComboBox comboBox, int[] values, string[] names)
+        {
+            comboBox.Items.Clear();
+            for (int i = 0; i < values.Length && i < names.Length; i++)
+            {
+                comboBox.Items.Add(new CustomComboBoxItem(names[i], values[i]));
+            }
+            comboBox.SelectedIndex = 0;
+        }
+
+        public static void InitPageSizeComboBox(ComboBox comboBox, int[] sizes, SelectionChangedEventHandler handler)
+        {
+            foreach (int size in sizes)
+            {
+                comboBox.Items.Add(new CustomComboBoxItem(size.ToString(), size));
+            }
+            comboBox.SelectedIndex = 0;
+            comboBox.SelectionChanged += handler;
+        }
+
+        public static int GetComboBoxSelectItemIntValue(ComboBox comboBox)
+        {
+            CustomComboBoxItem item = comboBox.SelectedItem as CustomComboBoxItem;
+            return item == null ? 0 : Convert.ToInt32(item.Value);
+        }
+
+        public static string GetComboBoxSelectItemStringValue(ComboBox comboBox)
+        {
+            CustomComboBoxItem item = comboBox.SelectedItem as CustomComboBoxItem;
+            return item == null ? "" : string.Format("{0}", item.Value);
+        }
+
+        /// <summary>
+        /// 按记录总数更新分页：总页数，以及页码下拉框（不触发其选择事件）
+        /// </summary>
+        public static PageUtil PageChange(int total, UserPageControl pageControl)
+        {
+            PageUtil page = pageControl.page;
+            page.Total = total;
+            pageControl.pageNum.SelectionChanged -= pageControl.pageNum_SelectionChanged;
+            pageControl.pageNum.Items.Clear();
+            for (int i = 1; i <= page.Last; i++)
+            {
+                pageControl.pageNum.Items.Add(new CustomComboBoxItem(i.ToString(), i));
+            }
+            pageControl.pageNum.SelectedIndex = page.Num - 1;
+            pageControl.pageNum.SelectionChanged += pageControl.pageNum_SelectionChanged;
+            return page;
+        }
+
+        #endregion
+    }
+}
