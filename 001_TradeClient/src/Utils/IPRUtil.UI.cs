@@ -60,14 +60,16 @@ namespace TradeClient.Utils
         #region 窗口与提示
 
         /// <summary>
-        /// 显示窗口；window 为空或已关闭时新建。className 为同类窗口的名字，已打开时激活它
+        /// 显示窗口：className 为名的同类窗口已打开时激活它，否则新建。T 不加 Window 约束，
+        /// 因为约束在加载 IPRUtil 时就要 WPF 程序集，不含界面的方法也就不能在没有 WPF 的地方调用
         /// </summary>
-        public static void ShowWindow<T>(ref T window, string className) where T : Window, new()
+        public static void ShowWindow<T>(ref T window, string className) where T : class, new()
         {
-            T opened = Application.Current.Windows.OfType<T>().FirstOrDefault(w => w.GetType().Name == className);
-            window = opened ?? new T();
-            window.Show();
-            window.Activate();
+            Window opened = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w is T && w.GetType().Name == className);
+            window = (T)(object)opened ?? new T();
+            Window shown = (Window)(object)window;
+            shown.Show();
+            shown.Activate();
         }
 
         public static bool IsConfirm(string content, string title)
