@@ -32,5 +32,12 @@ namespace TradeClient.Model
         /// 申购占用的资金
         /// </summary>
         public string BuyInitWareOfMoney { get; set; }
+
+        /// <summary>
+        /// 报表中的成交笔数、手续费和成交金额（显示值）
+        /// </summary>
+        public uint M_nContNum { get; set; }
+        public string M_nBrokerage { get; set; }
+        public string M_nDealMoney { get; set; }
     }
 }
