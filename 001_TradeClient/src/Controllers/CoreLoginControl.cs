@@ -266,6 +266,18 @@ namespace TradeClient.Controllers
             IPRRequstManager.SharedTraderRequestManager.StartConnectToServer();
         }
 
+        /// <summary>
+        /// 模拟注册：连上交易服务器后发模拟注册请求，应答交给 window.DidRegisterSuccess
+        /// </summary>
+        public void CoreSimulateRegister(IPRSimulationRegWindow window)
+        {
+            loginType = TradeLoginType.SimulateRegister;
+            simRegWinodw = window;
+            IPRRequstManager.SharedTraderRequestManager.onConnected -= onConnectedCoreTrade;
+            IPRRequstManager.SharedTraderRequestManager.onConnected += onConnectedCoreTrade;
+            IPRRequstManager.SharedTraderRequestManager.StartConnectToServer();
+        }
+
         internal void HandleSimRegister(OM_SIMULATE_REGISTER_ANSW result)
         {
             if (loginType == TradeLoginType.SimulateRegister)
