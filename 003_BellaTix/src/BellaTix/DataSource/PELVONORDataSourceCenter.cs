@@ -60,7 +60,7 @@ namespace BellaTix.DataSource
         /// SectType 2 marks a trading section, and a StartTime of 0 or less ends the list for every
         /// loop here.
         /// </summary>
-        public List<PELVONORTradeSection> TradeSectionList;
+        public List<PELVONORTradeSection> TradeSectionList = new List<PELVONORTradeSection>();
 
         /// <summary>
         /// Outer key is the trimmed instrument id, inner key is the period number as a string, e.g.
@@ -544,10 +544,7 @@ namespace BellaTix.DataSource
                                 firstKLine.Amount += wareRecord.Money - nLastContMoney;
                             }
                             klineList.Add(firstKLine);
-                            // This returns from the whole method rather than moving to the next
-                            // period. Later periods in EKLINE_PERIOD_INT and the cumulative
-                            // counter update at the end are skipped for this quote.
-                            return;
+                            continue;
                         }
 
                         //外盘 从开盘时间补齐K线
