@@ -2,9 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using BellaTix.Constant.GARVOTRALineConstant;
+using static BellaTix.Constant.INBKLineConstant;
 using BellaTix.Constant;
-using BellaTix.GARVOTRALine.Views;
+using BellaTix.INBKLine.Views;
 using Charting.CommodityChannel;
 using Charting.Indicators;
 using Charting.RelativeStrength;
@@ -13,10 +13,10 @@ using KLineIndicators;
 namespace BellaTix
 {
     /// <summary>
-    /// GARVOTRALineView界面类
+    /// INBKLineView界面类
     /// </summary>
 
-    public partial class GARVOTRALineView : Grid
+    public partial class INBKLineView : Grid
     {
         #region 单指标BR AR
 

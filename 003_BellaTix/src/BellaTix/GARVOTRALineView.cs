@@ -3,14 +3,14 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using BellaTix.GARVOTRALine.Views;
-using static BellaTix.Constant.GARVOTRALineConstant;
+using BellaTix.INBKLine.Views;
+using static BellaTix.Constant.INBKLineConstant;
 using KLineRendering;
 using TrendGridCharts;
 
 namespace BellaTix
 {
-	public partial class GARVOTRALineView : Grid
+	public partial class INBKLineView : Grid
 	{
 		/// <summary>
 		/// Adds a MACD panel below the price chart as two grid rows: a fixed-height divider row

@@ -1,11 +1,8 @@
 using System;
 using System.Windows.Controls;
-using BellaTix.INBKLine.Model.QuoteDataCenter;
-using BellaTix.INBKLine.Views.INKLineComponent;
 using BellaTix.Constant;
 using System.Windows;
-using BellaTix.Constant.DataCenter.CommonConstant;
-using BellaTix.Constant.INBKLineConstant;
+using static BellaTix.Constant.INBKLineConstant;
 using System.Windows.Media;
 using System.Windows.Resources;
 using BellaTix.INBKLine.Views;

@@ -81,7 +81,7 @@ namespace BellaTix
                         var hitPoint = item.points[0];
                         // Hit tolerance is 20 in price units, not pixels, so how wide the grab
                         // band looks on screen depends on the current price scale.
-                        if (hitPoint.Value >= mouseStayPrice - 20f && hitPoint.Value <= mouseStayPrice + 20f)
+                        if (hitPoint.Price >= mouseStayPrice - 20f && hitPoint.Price <= mouseStayPrice + 20f)
                         {
                             dragRecord.Type = item.type;
                             dragRecord.InBufIndex = i;
@@ -156,8 +156,8 @@ namespace BellaTix
             double posX2 = ContentOffsetX + (hitPoint2.Index - ShowKLineStartIndex) * itemSpace + halfSpace;
             // Y is inverted: the highest price maps to 0 at the top. Example: high 110, low 90,
             // value 100, height 200 gives (10/20)*200 = 100.
-            double posY = (int)((maxSampleY - hitPoint.Value) / (maxSampleY - minSampleY) * frameHeight);
-            double posY2 = (int)((maxSampleY - hitPoint2.Value) / (maxSampleY - minSampleY) * frameHeight);
+            double posY = (int)((maxSampleY - hitPoint.Price) / (maxSampleY - minSampleY) * frameHeight);
+            double posY2 = (int)((maxSampleY - hitPoint2.Price) / (maxSampleY - minSampleY) * frameHeight);
             System.Windows.Point previousPoint = new System.Windows.Point(posX, posY);
             System.Windows.Point nextPoint = new System.Windows.Point(posX2, posY2);
 
@@ -206,15 +206,15 @@ namespace BellaTix
             }
             //后台记录数据的坐标转换 (y轴方向反过来)
             var posX = ContentOffsetX + (hitPoint.Index - ShowKLineStartIndex) * itemSpace;
-            var posY = (maxSampleY - hitPoint.Value) / (maxSampleY - minSampleY) * frameHeight;
+            var posY = (maxSampleY - hitPoint.Price) / (maxSampleY - minSampleY) * frameHeight;
             //第二个点
             var posX2 = ContentOffsetX + (hitPoint2.Index - ShowKLineStartIndex) * itemSpace;
-            var posY2 = (maxSampleY - hitPoint2.Value) / (maxSampleY - minSampleY) * frameHeight;
+            var posY2 = (maxSampleY - hitPoint2.Price) / (maxSampleY - minSampleY) * frameHeight;
             System.Windows.Point previousPoint = new System.Windows.Point(posX, posY);
             System.Windows.Point nextPoint = new System.Windows.Point(posX2, posY2);
             //第三个点 
             var posX3 = ContentOffsetX + (hitPoint3.Index - ShowKLineStartIndex) * itemSpace;
-            var posY3 = (maxSampleY - hitPoint3.Value) / (maxSampleY - minSampleY) * frameHeight;
+            var posY3 = (maxSampleY - hitPoint3.Price) / (maxSampleY - minSampleY) * frameHeight;
             // Moves the first anchor by the offset from point 2 to point 3, giving the start of
             // the parallel line.
             System.Windows.Point parallelStart = new System.Windows.Point(posX - posX2 + posX3, posY - posY2 + posY3);

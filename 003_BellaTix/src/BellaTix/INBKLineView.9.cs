@@ -1,6 +1,5 @@
 using BellaTix.Constant;
 using BellaTix.INBKLine.Views;
-using BellaTix.INBKLine.Views.TechInds;
 using BellaTix.Popups;
 using System.Windows;
 using System.Windows.Controls;

@@ -526,7 +526,7 @@ namespace BellaTix {
         /// <summary>
         /// 当前画线类型
         /// </summary>
-        public INBKLineConstant.DrawLineType DrawLineType_ = INBKLineConstant.DrawLineType.DrawLineType_NONE;
+        public INBKLineConstant.DrawLineType DrawLineType_ = INBKLineConstant.DrawLineType.None;
         private bool gridToggle = false;
 
         /// <summary>

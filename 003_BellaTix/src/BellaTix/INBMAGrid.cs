@@ -13,6 +13,12 @@ namespace BellaTix
         private int[] m_nMaDay;                                 // 均线数组 
         private INBKLine.Views.PELVONORGrid m_MainGrid;              // 绘制主图
 
+        public INBMAGrid(INBKLine.Views.PELVONORGrid mainGrid) : base(mainGrid)
+        {
+            m_MainGrid = mainGrid;
+            m_nMaDay = new int[] { 5, 10, 20, 30 };
+        }
+
         /// <summary>
         /// Draws one moving-average line per entry in m_nMaDay, each in the indicator colour at the
         /// same index.
@@ -49,6 +55,25 @@ namespace BellaTix
             }
         }
 
+        /// <summary>
+        /// 在主图左上角写出各均线在 index 处的值
+        /// </summary>
+        public void DrawTitle(Graphics graphic, int index)
+        {
+            float x = m_rc.X + 2;
+            for (int i = 0; m_data != null && i < m_data.Count; i++)
+            {
+                float[] values = (float[])m_data[i];
+                if (index >= values.Length) continue;
+                string text = string.Format("MA{0}:{1}", m_nMaDay[i], GetWareShowPriceString(string.Format("{0}", (int)values[index])));
+                using (Brush textBrush = new SolidBrush(rhColor.clIndicator[i].Color))
+                {
+                    graphic.DrawString(text, font, textBrush, x, 0);
+                }
+                x += graphic.MeasureString(text, font).Width + 4;
+            }
+        }
+
         private void CalculateRect() 
         {
             // The overlay shares the main chart's price range, so lines line up with the candles.
@@ -58,6 +83,7 @@ namespace BellaTix
             m_rc.Y = 12;
             m_rc.Width = (int)m_MainGrid.FrameWidth;
             m_rc.Height = (int)m_MainGrid.FrameHeight - 2 * PELVONORViewCtl.KLineViewOffsetHeight;
+            m_kData = m_MainGrid.m_kData;
             
             if (rhColor == null)
               rhColor = new Indicator.PELVONORColorBrush(INBKLineView.DefaultThemeId);

@@ -11,6 +11,15 @@ namespace Ho3nvokBbMpeZJgeqk
     class ValueGrid : PELVONORGrid
     {
         private object m_periods;
+
+        /// <summary>
+        /// PSY：12日、6日
+        /// </summary>
+        public ValueGrid(INBKLineView view) : base(view)
+        {
+            m_periods = new int[] { 12, 6 };
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Draw(Graphics graphics)
         {

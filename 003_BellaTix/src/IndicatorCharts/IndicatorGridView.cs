@@ -11,6 +11,14 @@ namespace IndicatorCharts
     {
         private int[] _fieldId;
 
+        /// <summary>
+        /// BIAS：6、12、24日
+        /// </summary>
+        public IndicatorGridView(INBKLineView view) : base(view)
+        {
+            _fieldId = new int[] { 6, 12, 24 };
+        }
+
         public override void Draw(Graphics g)
         {
             if (m_kData == null)

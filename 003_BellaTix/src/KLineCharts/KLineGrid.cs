@@ -11,6 +11,14 @@ namespace KLineCharts
     {
         private int[] m_periods;
 
+        /// <summary>
+        /// 成交量和它的5日、10日均线
+        /// </summary>
+        public KLineGrid(INBKLineView view) : base(view)
+        {
+            m_periods = new int[] { 5, 10 };
+        }
+
         private void InitDrawArea()
         {
             m_rc.X = (int)PELVONORViewCtl.ContentOffsetX;

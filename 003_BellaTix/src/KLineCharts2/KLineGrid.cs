@@ -46,6 +46,14 @@ namespace KLineCharts2
 
         private object m_params;
 
+        /// <summary>
+        /// KDJ：RSV周期9，K、D平滑3、3
+        /// </summary>
+        public KLineGrid(BellaTix.INBKLineView view) : base(view)
+        {
+            m_params = new int[] { 9, 3, 3 };
+        }
+
         public override void Calculate()
         {
             // The three arrays are allocated before the period check, so Draw always finds three

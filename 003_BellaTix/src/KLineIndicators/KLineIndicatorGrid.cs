@@ -10,6 +10,14 @@ namespace KLineIndicators
 	{
 		private object m_periods;
 
+		/// <summary>
+		/// DMI：DI周期14，ADX 14，ADXR 6
+		/// </summary>
+		public KLineIndicatorGrid(INBKLineView view) : base(view)
+		{
+			m_periods = new int[] { 14, 14, 6 };
+		}
+
 		override public void Draw(Graphics a)
 		{
 			if (m_kData == null)

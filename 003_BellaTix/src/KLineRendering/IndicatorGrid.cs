@@ -14,6 +14,14 @@ namespace KLineRendering
         private object m_oOption3;
         private int[] m_nParams;
 
+        /// <summary>
+        /// MACD：快线12，慢线26，DEA 9
+        /// </summary>
+        public IndicatorGrid(BellaTix.INBKLineView view) : base(view)
+        {
+            m_nParams = new int[] { 12, 26, 9 };
+        }
+
         public override void Draw(Graphics graphic)
         {
             if (IsShowGrid)

@@ -15,6 +15,11 @@ namespace KLineVolumeView
 
         long m_maxVolume;//最大成交量
 
+        public KLineVolumeGrid(INBKLineView view) : base(view)
+        {
+            m_maArr = new int[] { 5, 10 };
+        }
+
         #region 函数
         /// <summary>
         /// 计算显示区域和显示范围

@@ -8,6 +8,14 @@ namespace LineIndicators
     {
         private object m_params;
 
+        /// <summary>
+        /// TRIX：三重平滑周期12，信号线9
+        /// </summary>
+        public LineIndicatorGrid(BellaTix.INBKLineView view) : base(view)
+        {
+            m_params = new int[] { 12, 9 };
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Draw(System.Drawing.Graphics g)
         {

@@ -9,6 +9,14 @@ namespace TrendGridCharts
     class TrendGrid : PELVONORGrid
     {
         private object m_periods;
+
+        /// <summary>
+        /// RSI：6、12、24日
+        /// </summary>
+        public TrendGrid(INBKLineView view) : base(view)
+        {
+            m_periods = new int[] { 6, 12, 24 };
+        }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Draw(Graphics graphics)
         {

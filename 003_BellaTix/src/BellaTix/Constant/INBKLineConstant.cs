@@ -21,6 +21,11 @@ namespace BellaTix.Constant
         public static System.Windows.Media.Brush BlueBrush = new SolidColorBrush(Colors.Blue);
 
         /// <summary>
+        /// 指标面板的行名、控件名前缀
+        /// </summary>
+        public const string NAME_TECH = "TechGrid";
+
+        /// <summary>
         /// Eleven rows of twelve widths, one column per pen width 1 to 12. The row order matches
         /// the trailing labels, and the ninth row is all zero.
         /// </summary>

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using BellaTix.Constant;
 using BellaTix.DataSource;
 using BellaTix.INBKLine.Views;
-using BellaTix.INBKLineItem;
 
 namespace BellaTix.Popups
 {

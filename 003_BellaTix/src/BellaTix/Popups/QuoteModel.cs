@@ -105,8 +105,8 @@ namespace BellaTix.Popups {
             // green; after any update both sides share one colour.
             this.BidPrice = @"0";
             this.OfferPrice = @"0";
-            this.BuyTextColor = INBKLineConstant.RedBrush;
-            this.SellTextColor = INBKLineConstant.GreenBrush;
+            this.BuyTextColor = (SolidColorBrush)INBKLineConstant.RedBrush;
+            this.SellTextColor = (SolidColorBrush)INBKLineConstant.GreenBrush;
         }
     }
 }

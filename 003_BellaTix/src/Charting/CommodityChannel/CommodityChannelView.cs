@@ -10,6 +10,11 @@ namespace Charting.CommodityChannel
     {
         private int[] m_iParams;
 
+        public CommodityChannelView(BellaTix.INBKLineView view) : base(view)
+        {
+            m_iParams = new int[] { 14 };
+        }
+
         override public void Draw(Graphics graphics)
         {
             if(m_kData == null) return;

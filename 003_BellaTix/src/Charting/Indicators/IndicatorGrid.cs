@@ -11,6 +11,14 @@ namespace Charting.Indicators
     {
 		private int[] periods;
 
+		/// <summary>
+		/// CR：周期26，三条均线10、20、40
+		/// </summary>
+		public IndicatorGrid(BellaTix.INBKLineView view) : base(view)
+		{
+			periods = new int[] { 26, 10, 20, 40 };
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void Draw(System.Drawing.Graphics g)
 		{

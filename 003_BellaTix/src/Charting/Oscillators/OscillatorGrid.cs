@@ -11,6 +11,14 @@ namespace Charting.Oscillators
     {
 		private int[] periods;
 
+		/// <summary>
+		/// DMA：短期10（也是信号线周期），长期50
+		/// </summary>
+		public OscillatorGrid(BellaTix.INBKLineView view) : base(view)
+		{
+			periods = new int[] { 10, 50 };
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override void Draw(System.Drawing.Graphics g)
 		{

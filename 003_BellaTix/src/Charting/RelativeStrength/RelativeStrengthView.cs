@@ -9,6 +9,11 @@ namespace Charting.RelativeStrength
     {
         private int[] m_iParams;
 
+        public RelativeStrengthView(BellaTix.INBKLineView view) : base(view)
+        {
+            m_iParams = new int[] { 26 };
+        }
+
         override public void Draw(Graphics graphics)
         {
             if(m_kData == null) return;

@@ -11,7 +11,7 @@ namespace BellaTix.INBKLine.Views
         /// <summary>
         /// 划线所处的位置
         /// </summary>
-        public INBKLineConstant.DrawingChannelLineStatus DrawChannelLineStatus_ = INBKLineConstant.DrawingChannelLineStatus.Parallel;
+        public INBKLineConstant.DrawingChannelLineStatus DrawChannelLineStatus_ = INBKLineConstant.DrawingChannelLineStatus.None;
 
         private Pen redPen = null;
         private Brush redBrush = null;
@@ -52,6 +52,23 @@ namespace BellaTix.INBKLine.Views
         private bool _isMaxPriceDrawn;
         private bool _isMinPriceDrawn;
         private int _maxTrendOffset;
+
+        /// <summary>
+        /// 建立最新价画笔、放大按钮和行情框
+        /// </summary>
+        public INBKLineGrid(INBKLineView view) : base(view)
+        {
+            redPen = new Pen(Color.Red);
+            redBrush = new SolidBrush(Color.Red);
+            _imgEnlargeBtn = new System.Windows.Controls.Button() { Width = 16, Height = 16, Focusable = false };
+            _imgEnlargeBtn.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            _imgEnlargeBtn.VerticalAlignment = System.Windows.VerticalAlignment.Top;
+            _imgEnlargeBtn.Click += _imgEnlargeBtn_Click;
+            System.Windows.Controls.Panel.SetZIndex(_imgEnlargeBtn, 1);
+            Children.Add(_imgEnlargeBtn);
+            _imgEnlargeBtn_Click(_imgEnlargeBtn, null);
+            _enlargeImg = new System.Windows.Media.ImageBrush(_enlargeImgBg.ImageSource);
+        }
 
         /// <summary>
         /// 设置是否显示行情

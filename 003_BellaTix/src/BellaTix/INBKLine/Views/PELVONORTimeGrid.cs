@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using BellaTix.Constant;
 using BellaTix.Indicator;
-using BellaTix.INBKLine.Views.Analytic;
-using BellaTix.M_VCBase;
 
 namespace BellaTix.INBKLine.Views
 {
@@ -15,6 +13,24 @@ namespace BellaTix.INBKLine.Views
         private Rectangle m_titleRect;
         private int m_kType;
         private string[] m_timeLabels;
+
+        /// <summary>
+        /// 分时图的时间标签：从第一个交易节开始，每 TrendGridCount 分钟一个
+        /// </summary>
+        public PELVONORTimeGrid(INBKLineView view) : base(view)
+        {
+            m_subRects = new Rectangle[3];
+            m_selectedIndex = -1;
+            m_timeLabels = new string[view.PolyLineVerticalLineCount + 2];
+            DataSource.PELVONORDataSourceCenter center = DataSource.PELVONORDataSourceCenter.SharedInstance;
+            DataSource.PELVONORTradeSection open = center.TradeSectionList.Find(s => s.SectType == 2 && s.StartTime > 0);
+            int time = open == null ? 0 : open.StartTime / 60 * 10000 + open.StartTime % 60 * 100;
+            for (int i = 0; i < m_timeLabels.Length; i++)
+            {
+                m_timeLabels[i] = open == null ? "" : string.Format("{0:00}:{1:00}", time / 10000, time / 100 % 100);
+                time = center.GetNextPriodTime(time, (int)view.TrendGridCount);
+            }
+        }
 
         public override void Draw(Graphics graphic)
         {
