@@ -12,11 +12,11 @@ namespace IndicatorCharts
         private int[] _fieldId;
 
         /// <summary>
-        /// BIAS：6、12、24日
+        /// BIAS：6日、12日（Calculate 只算两条）
         /// </summary>
         public IndicatorGridView(INBKLineView view) : base(view)
         {
-            _fieldId = new int[] { 6, 12, 24 };
+            _fieldId = new int[] { 6, 12 };
         }
 
         public override void Draw(Graphics g)
