@@ -11,6 +11,14 @@ namespace IndicatorCharts
     {
         private int[] _fieldId;
 
+        /// <summary>
+        /// BIAS：6日、12日（Calculate 只算两条）
+        /// </summary>
+        public IndicatorGridView(INBKLineView view) : base(view)
+        {
+            _fieldId = new int[] { 6, 12 };
+        }
+
         public override void Draw(Graphics g)
         {
             if (m_kData == null)
