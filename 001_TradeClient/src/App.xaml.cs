@@ -1,5 +1,8 @@
 using System.Windows;
 
+// CBMarkButton、CBHeaderWindow 的默认样式在本程序集的 Themes/Generic.xaml
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace TradeClient
 {
     /// <summary>

@@ -34,6 +34,8 @@ namespace TradeClient.Controllers
 
         private TakeGoodsAppWindow takeGoodsWindow = null;
 
+        private IPROrderPage orderPage = null;
+
         public static CoreOrderControl GetInstance
         {
             get
@@ -97,6 +99,12 @@ namespace TradeClient.Controllers
             IPRRequstManager.SharedTraderRequestManager.QueryPageOrder(traderId, (int)offset, pageSize);
         }
 
+        public void SelectEntrustOfTodayByTraderId(long traderId, uint offset, uint pageSize, IPROrderPage page)
+        {
+            orderPage = page;
+            IPRRequstManager.SharedTraderRequestManager.QueryPageOrder(traderId, (int)offset, pageSize);
+        }
+
         public void SelectOpenOrderOfTodayByTraderId(long traderId, uint offset, uint pageSize, SelectFuncPage page)
         {
             selectFuncPage = page;
@@ -123,7 +131,12 @@ namespace TradeClient.Controllers
 
         public void HandleSelectEntrustOfTodayByPage(List<TC_ORDER_QUERY_ANSW.COrder> orders, int total, int offset)
         {
-            if (selectFuncPage != null)
+            if (orderPage != null)
+            {
+                orderPage.HandleEntrustOrderList(orders.Select(o => new EntrustOrderResult(o)).ToList());
+                orderPage = null;
+            }
+            else if (selectFuncPage != null)
             {
                 selectFuncPage.HandleEntrustOrderList(orders.Select(o => new EntrustOrderResult(o)).ToList(), total, offset);
             }

@@ -16,6 +16,7 @@ using TradeClient.NetWork;
 using TradeClient.DataCenter;
 using TradeClient.Utils;
 using System.ComponentModel;
+using System.Configuration;
 using System.Threading;
 
 #endregion
@@ -198,7 +199,8 @@ namespace TradeClient.UserInterface {
 		}
 
 		private void AddFontService(List<ServiceInfo> serviceList, string id, string name, string host) {
-			var info = new ServiceInfo(id, name, host);
+			// App.config 的 FrontServerHost 把线路指向别的主机（如本机的模拟服务器），没有时用代码里的地址
+			var info = new ServiceInfo(id, name, ConfigurationManager.AppSettings["FrontServerHost"] ?? host);
 			serviceList.Add(info);
 			ServiceDic[id] = info;
 		}

@@ -86,7 +86,7 @@ namespace TradeClient.UserInterface
 
             this.CloseButton.Click += delegate
             {
-                ExitDialog dialog = new ExitDialog { Owner = this };
+                PELVONORSafeExitWindow dialog = new PELVONORSafeExitWindow { Owner = this };
                 dialog.ShowDialog();
             };
 
@@ -368,6 +368,18 @@ namespace TradeClient.UserInterface
             registerWindow.Title = "开户申请";
             registerWindow.Show();
 
+            this.Close();
+        }
+
+        private void RegisterWindow_Click(object sender, RoutedEventArgs e)
+        {
+            new IPRRegisterWindow().Show();
+            this.Close();
+        }
+
+        private void SimulationReg_Click(object sender, RoutedEventArgs e)
+        {
+            new IPRSimulationRegWindow().Show();
             this.Close();
         }
 

@@ -227,6 +227,7 @@ namespace TradeClient.UserInterface
             worker.DoWork += (wsender, we) =>
             {
                 isWait = true;
+                CoreLoginControl.SharedLoginControl.CoreSimulateRegister(this);
                 while (isWait) { Thread.Sleep(10); }
             };
             worker.RunWorkerCompleted += (wsender, we) =>

@@ -59,8 +59,8 @@ namespace TradeClient.UserInterface.CustomViews
            // Property Accessor:
            //   Update the value of the custom dependency property
             get { return (string)GetValue(TitleProperty); }
-            // The inner button's content is set only by this setter. XAML attributes, bindings and
-            // styles call SetValue directly and do not run it.
+            // XAML attributes, bindings and styles call SetValue directly and do not run this
+            // setter; TitleChanged passes their value to the inner button.
             set { 
                 contentButton.Content = value;
                 // Forces a synchronous measure and arrange, so the button's size is current as
@@ -111,6 +111,7 @@ namespace TradeClient.UserInterface.CustomViews
         }
         private static void TitleChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
+            ((CButton)sender).contentButton.Content = e.NewValue;
         }
         public double ImageSize
         {
@@ -154,16 +155,16 @@ namespace TradeClient.UserInterface.CustomViews
             {
                 try
                 {
-                    var stream = Application.GetResourceStream(new Uri("pack:// application:,,," + (string)e.NewValue));
+                    var stream = Application.GetResourceStream(new Uri("pack://application:,,," + (string)e.NewValue));
                 }
                 catch (Exception)
                 {
-                   var stream = Application.GetResourceStream(new Uri("pack:// application:,,," + DEFAULT_IMG_PATH));
+                   var stream = Application.GetResourceStream(new Uri("pack://application:,,," + DEFAULT_IMG_PATH));
                 }
             }
             else
             {
-                var stream = Application.GetResourceStream(new Uri("pack:// application:,,," + DEFAULT_IMG_PATH));
+                var stream = Application.GetResourceStream(new Uri("pack://application:,,," + DEFAULT_IMG_PATH));
             }
         }
 

@@ -91,28 +91,28 @@ namespace TradeClient.UserInterface.CustomViews
                     cb.count++;
                     switch (reord.type)
                     {
-                        case INBKLineConstant.DrawLineType.Trend:
+                        case INBKLineConstant.DrawLineType.TrendLine:
                             cb.name = "趋势线";
                             break;
-                        case INBKLineConstant.DrawLineType.Channel:
+                        case INBKLineConstant.DrawLineType.ChannelLineType:
                             cb.name = "通道线";
                             break;
-                        case INBKLineConstant.DrawLineType.Horizontal:
+                        case INBKLineConstant.DrawLineType.HorizontalLine:
                             cb.name = "横线";
                             break;
-                        case INBKLineConstant.DrawLineType.Portrait:
+                        case INBKLineConstant.DrawLineType.VerticalLine:
                             cb.name = "纵线";
                             break;
                         case INBKLineConstant.DrawLineType.Label:
                             cb.name = "标签";
                             break;
-                        case INBKLineConstant.DrawLineType.Gold:
+                        case INBKLineConstant.DrawLineType.GoldenSectionLineType:
                             cb.name = "黄金分割线";
                             break;
-                        case INBKLineConstant.DrawLineType.FrobeniusLine:
+                        case INBKLineConstant.DrawLineType.FibonacciLine:
                             cb.name = "斐波那契线";
                             break;
-                        case INBKLineConstant.DrawLineType.AnalysisArea:
+                        case INBKLineConstant.DrawLineType.AreaAnalysis:
                             cb.name = "分析区域";
                             break;
                         default:
@@ -159,7 +159,7 @@ namespace TradeClient.UserInterface.CustomViews
                         case INBKLineConstant.TechType.RSI:
                             cb.name = "RSI指标";
                             break;
-                        case INBKLineConstant.TechType.Boll:
+                        case INBKLineConstant.TechType.BOLL:
                             cb.name = "BOLL指标";
                             break;
                         case INBKLineConstant.TechType.WR:

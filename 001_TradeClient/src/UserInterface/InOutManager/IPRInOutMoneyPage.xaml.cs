@@ -278,9 +278,9 @@ namespace TradeClient.UserInterface.InOutManager
         /// <summary>
         /// Http请求服务器返回的数据请求成功将通过此方法通知
         /// </summary>
-        /// <param name="result">返回结果，通常是JSON字符串</param>
+        /// <param name="retMsg">返回结果，通常是JSON字符串</param>
         /// <param name="temp"></param>
-        internal void DidFinishedRequest(String result, byte[] temp)
+        internal void DidFinishedRequest(String retMsg, byte[] temp)
         {
             byte[] head = new byte[8];
             Array.Copy(temp, head, 8);
@@ -572,7 +572,7 @@ namespace TradeClient.UserInterface.InOutManager
                                             Uri pageUri;
                                             if (!Uri.TryCreate(jsonString, UriKind.Absolute, out pageUri) || (pageUri.Scheme != Uri.UriSchemeHttp && pageUri.Scheme != Uri.UriSchemeHttps))
                                                 throw new FormatException();
-                                            Process.Start(pageUri.AbsoluteUri);
+                                            new InMoneyWebWindow { Url = pageUri.AbsoluteUri }.Show();
                                         }
 
                                         catch

@@ -141,12 +141,12 @@ namespace TradeClient.UserInterface.ModifyInfo
             UserInfo userinfo = AppDataCenter.SharedInstance.userInfo;
             if (userinfo != null)
             {
-                BindingList<UserInterface.CustomViews.CustomComboBoxItem> bankList =
+                BindingList<CustomComboBoxItem> bankList =
                     AppDataCenter.SharedInstance.SupportBanks;
-                UserInterface.CustomViews.CustomComboBoxItem selectedBankItem = null;
+                CustomComboBoxItem selectedBankItem = null;
                 if (bankList != null)
                 {
-                    foreach (CustomViews.CustomComboBoxItem cb in bankList)
+                    foreach (CustomComboBoxItem cb in bankList)
                     {
                         // Banks are matched on the trimmed combo value against the trimmed
                         // Bank_name. The combo then holds only that one bank, or nothing if there

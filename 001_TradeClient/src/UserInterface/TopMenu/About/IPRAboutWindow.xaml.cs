@@ -19,8 +19,8 @@ namespace TradeClient.UserInterface.TopMenu.About
         }
         private void HomePageBtn_Click(object sender, RoutedEventArgs e)
         {
-            // Process.Start hands the address to the shell, which opens it in the default browser.
-            System.Diagnostics.Process.Start("http://www.tradecenter.example");
+            // UseShellExecute hands the address to the shell, which opens it in the default browser.
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.tradecenter.example") { UseShellExecute = true });
         }
     }
 }

@@ -22,8 +22,8 @@ namespace TradeClient.UserInterface.TopMenu.Settingz
         private void ConfirmClick(object sender, RoutedEventArgs e) {
             // Minimising is the default choice, so Value is read from the nullable directly.
             if (HiddenRadio.IsChecked.Value) {
+                Owner.WindowState = WindowState.Minimized;
                 this.Close();
-                AppDataCenter.SharedInstance.MainWindow.WindowState = WindowState.Minimized;
             } else {
                 // Kill ends the process at once; no window closing or shutdown handlers run.
                 Process.GetCurrentProcess().Kill();

@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Xml;
+using TradeClient.Controllers;
+using TradeClient.DataCenter;
+using TradeClient.Model;
+using TradeClient.Utils;
+using static TradeClient.NetWork.IPRCommunication;
+
+namespace TradeClient.UserInterface.CommonTrade
+{
+    /// <summary>
+    /// 下单页：下单控件、五档报价、当日委托（撤单）和预埋单
+    /// </summary>
+    public partial class IPROrderPage : Page
+    {
+        public IPROrderPage()
+        {
+            InitializeComponent();
+            quotCtrl.superWindow = this;
+            entrustCtrl.OnContexMenuItemClick = (a, b) => { DoCancleOrderReq(); };
+            OrderTypeComboBox.SelectedIndex = 0;
+        }
+
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            LoadXml();
+            SelectEntrustOrder();
+        }
+
+        /// <summary>
+        /// 点击报价盘的价格
+        /// </summary>
+        public double CurrentSelectedPrice
+        {
+            set { orderCtrl.SetCurrentSelectPrice(value); }
+        }
+
+        /// <summary>
+        /// 点击报价盘的数量
+        /// </summary>
+        public int CurrentSelectedNum
+        {
+            set { orderCtrl.SetCurrentSelectNum(value); }
+        }
+
+        private void OrderTypeComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            orderCtrl.CurrentType = (IPROrderControl.DoOrderType)(OrderTypeComboBox.SelectedIndex + 1);
+            orderCtrl.UpdateBindingDataSource();
+        }
+
+        private void ListTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource == ListTabControl && EntrustTab.IsSelected)
+            {
+                SelectEntrustOrder();
+            }
+        }
+
+        /// <summary>
+        /// 可买可卖数量查询的应答
+        /// </summary>
+        public void UpdateQuantity()
+        {
+            orderCtrl.UpdateEntrustQuantity();
+        }
+
+        #region 当日委托与撤单
+
+        private void SelectEntrustOrder()
+        {
+            if (AppDataCenter.SharedInstance.TraderId != 0)
+            {
+                CoreOrderControl.GetInstance.SelectEntrustOfTodayByTraderId(AppDataCenter.SharedInstance.TraderId, 0, 100, this);
+            }
+        }
+
+        internal void HandleEntrustOrderList(List<EntrustOrderResult> entrustList)
+        {
+            IPRUtil.DoActionInUIThread(() => { entrustCtrl.EntrustOrderList.ItemsSource = entrustList; });
+        }
+
+        /// <summary>
+        /// 撤销当日委托中选中的委托单
+        /// </summary>
+        public void DoCancleOrderReq()
+        {
+            EntrustOrderResult order = entrustCtrl.EntrustOrderList.SelectedItem as EntrustOrderResult;
+            if (order == null)
+            {
+                IPRApp.SharedInstance.ShowAlert("请先选择要撤销的委托单");
+                return;
+            }
+            TC_ORDER_REQ cancelOrder = new TC_ORDER_REQ();
+            cancelOrder.m_nTraderID = AppDataCenter.SharedInstance.TraderId;
+            cancelOrder.m_nDate = uint.Parse(order.M_nDate.Replace("-", ""));
+            cancelOrder.m_nSerialNo = order.M_nSerialNo;
+            cancelOrder.m_cWare = IPRUtil.CopyToCharArray(order.M_cWareID, 0, 12);
+            cancelOrder.m_cBuyOrSal = (char)TC_ORDER_REQ.ENUM_BUSINESS.ORDBT_CANCEL;
+            CoreOrderControl.GetInstance.DoOrder(cancelOrder, false);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// 读入本交易商当天的预埋单文件
+        /// </summary>
+        public void LoadXml()
+        {
+            string path = IPRConfig.PRE_ORDER_LOCAL_FLODER + AppDataCenter.SharedInstance.TraderId + IPRConfig.PRE_ORDER_LOCAL_PATH_END;
+            if (!File.Exists(path))
+            {
+                PreOrderDataGrid.ItemsSource = null;
+                return;
+            }
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
+            xmlDoc.Load(path);
+            PreOrderDataGrid.ItemsSource = xmlDoc.SelectNodes("orders/order").Cast<XmlNode>().Select(order => new
+            {
+                WareId = order["wareid"].InnerText,
+                BuyOrSal = order["buyOrSal"].InnerText == "B" ? "买入" : "卖出",
+                Price = IPRUtil.GetShowPriceString(order["price"].InnerText),
+                Quotity = order["quotity"].InnerText,
+                Time = order["currenttime"].InnerText
+            }).ToList();
+        }
+    }
+}
