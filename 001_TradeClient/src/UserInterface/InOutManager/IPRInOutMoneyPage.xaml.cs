@@ -666,6 +666,14 @@ namespace TradeClient.UserInterface.InOutManager
                                     else
                                     {
                                         this.Out_bank2.Focus();
+                                        bool isConfirm = false;
+                                        OperaConfirmWindow confirmWindow = new OperaConfirmWindow("出金金额：", money) { Owner = Window.GetWindow(this) };
+                                        confirmWindow.onConfirmEventHandler += (a, b) => { isConfirm = true; };
+                                        confirmWindow.ShowDialog();
+                                        if (!isConfirm)
+                                        {
+                                            return;
+                                        }
 
                                         JsonData jd = new JsonData();
                                         jd["In_or_out"] = (JsonData)1;
