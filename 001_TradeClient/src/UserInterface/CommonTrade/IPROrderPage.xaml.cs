@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Xml;
 using TradeClient.Controllers;
 using TradeClient.DataCenter;
@@ -22,6 +23,14 @@ namespace TradeClient.UserInterface.CommonTrade
             InitializeComponent();
             quotCtrl.superWindow = this;
             entrustCtrl.OnContexMenuItemClick = (a, b) => { DoCancleOrderReq(); };
+            // 回车依次跳到价格、数量、下单
+            orderCtrl.KeyDown += (a, b) =>
+            {
+                if (b.Key == Key.Return)
+                {
+                    orderCtrl.UserControl_KeyDown(a, b);
+                }
+            };
             OrderTypeComboBox.SelectedIndex = 0;
         }
 
