@@ -12,5 +12,8 @@ namespace TradeClient.Model
         public int Method { get; set; }
         public long Traderid { get; set; }
         public int Contactid { get; set; }
+        // 联系人查询（履单）的应答也读入此类
+        public int Id { get; set; }
+        public string Username { get; set; }
     }
 }
