@@ -26,8 +26,11 @@ namespace TradeClient.Tests
             PELVONORSocket socket = new PELVONORSocket("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
             socket.CheckHeartBeatTimeCnt = 1;
             socket.HeartBeatBuff = Packet(4, 4);
+            ManualResetEventSlim connected = new ManualResetEventSlim();
+            socket.socketConnected += isConnected => connected.Set();
             socket.StartConnectToServer();
             server = listener.AcceptSocket();
+            Assert.True(connected.Wait(5000));
             return socket;
         }
 
