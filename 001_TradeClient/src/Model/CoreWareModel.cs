@@ -20,9 +20,9 @@ namespace TradeClient.Model
         public string M_nDwLimitPrice { get; set; }
 
         /// <summary>
-        /// 最小变动价（协议值）
+        /// 最小变动价（显示值，下单价格框的步长）
         /// </summary>
-        public int m_nMinOrderPrice { get; set; }
+        public decimal m_nMinOrderPrice { get; set; }
 
         public string M_nBuyQuantity { get; set; }
 
@@ -73,7 +73,7 @@ namespace TradeClient.Model
         {
             M_nUpLimitPrice = IPRUtil.GetShowPriceString(ware.m_nUpLimitPrice.ToString());
             M_nDwLimitPrice = IPRUtil.GetShowPriceString(ware.m_nDwLimitPrice.ToString());
-            m_nMinOrderPrice = ware.m_nMinOrderPrice;
+            m_nMinOrderPrice = (decimal)ware.m_nMinOrderPrice / IPRConfig.WARE_PRICE_HAND;
         }
 
         /// <summary>

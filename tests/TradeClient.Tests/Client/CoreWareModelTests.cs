@@ -31,7 +31,7 @@ namespace TradeClient.Tests
 
             Assert.Equal("12.65", model.M_nUpLimitPrice);
             Assert.Equal("10.35", model.M_nDwLimitPrice);
-            Assert.Equal(10, model.m_nMinOrderPrice);
+            Assert.Equal(0.01m, model.m_nMinOrderPrice);
             Assert.Equal("11.73", model.M_nNewPrice);
             Assert.Equal("11.72", model.M_nBidPrice1);
             Assert.Equal("11.74", model.M_nOfferPrice1);
