@@ -61,6 +61,17 @@ namespace TradeClient.Model
         public string M_nOfferQty1 { get; set; }
 
         /// <summary>
+        /// 五档买卖价量（显示值），下标 0 为第一档
+        /// </summary>
+        public string[] M_nBidPrices { get; set; }
+
+        public string[] M_nBidQtys { get; set; }
+
+        public string[] M_nOfferPrices { get; set; }
+
+        public string[] M_nOfferQtys { get; set; }
+
+        /// <summary>
         /// 卖一价（协议值）
         /// </summary>
         public double M_nOfferPrice1_Double { get; set; }
@@ -95,10 +106,14 @@ namespace TradeClient.Model
             increase = quot.m_nIncrease;
             M_nContQty = quot.m_nContQty.ToString();
             M_nMoney = IPRUtil.GetShowPriceString(quot.m_nMoney.ToString());
-            M_nBidPrice1 = Price(First(quot.m_nBidPrice));
-            M_nBidQty1 = First(quot.m_nBidQty).ToString();
-            M_nOfferPrice1 = Price(First(quot.m_nOfferPrice));
-            M_nOfferQty1 = First(quot.m_nOfferQty).ToString();
+            M_nBidPrices = Levels(quot.m_nBidPrice, true);
+            M_nBidQtys = Levels(quot.m_nBidQty, false);
+            M_nOfferPrices = Levels(quot.m_nOfferPrice, true);
+            M_nOfferQtys = Levels(quot.m_nOfferQty, false);
+            M_nBidPrice1 = M_nBidPrices[0];
+            M_nBidQty1 = M_nBidQtys[0];
+            M_nOfferPrice1 = M_nOfferPrices[0];
+            M_nOfferQty1 = M_nOfferQtys[0];
             M_nOfferPrice1_Double = First(quot.m_nOfferPrice);
             M_nTime = IPRUtil.StringTimeHHMMSSFromInt((int)quot.m_nTime);
             OnChangedProperties(null);
@@ -115,6 +130,20 @@ namespace TradeClient.Model
         private static uint First(uint[] values)
         {
             return values != null && values.Length > 0 ? values[0] : 0;
+        }
+
+        /// <summary>
+        /// 五档（WareQuot 的价量数组各 5 个），价格按 Price 显示
+        /// </summary>
+        private static string[] Levels(uint[] values, bool isPrice)
+        {
+            string[] levels = new string[5];
+            for (int i = 0; i < levels.Length; i++)
+            {
+                uint value = values != null && i < values.Length ? values[i] : 0;
+                levels[i] = isPrice ? Price(value) : value.ToString();
+            }
+            return levels;
         }
 
         /// <summary>

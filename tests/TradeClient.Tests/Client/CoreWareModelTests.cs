@@ -19,10 +19,10 @@ namespace TradeClient.Tests
             quot.m_cWare = IPRUtil.CopyToCharArray("AG100", 0, 12);
             quot.m_nNewPrice = 11730;
             quot.m_nPrePrice = 11500;
-            quot.m_nBidPrice = new uint[] { 11720, 0, 0, 0, 0 };
-            quot.m_nOfferPrice = new uint[] { 11740, 0, 0, 0, 0 };
-            quot.m_nBidQty = new uint[] { 5, 0, 0, 0, 0 };
-            quot.m_nOfferQty = new uint[] { 7, 0, 0, 0, 0 };
+            quot.m_nBidPrice = new uint[] { 11720, 11710, 0, 0, 0 };
+            quot.m_nOfferPrice = new uint[] { 11740, 0, 0, 0, 11780 };
+            quot.m_nBidQty = new uint[] { 5, 3, 0, 0, 0 };
+            quot.m_nOfferQty = new uint[] { 7, 0, 0, 0, 9 };
             quot.m_nIncrease = 200;
 
             CoreWareModel model = new CoreWareModel();
@@ -35,6 +35,10 @@ namespace TradeClient.Tests
             Assert.Equal("11.73", model.M_nNewPrice);
             Assert.Equal("11.72", model.M_nBidPrice1);
             Assert.Equal("11.74", model.M_nOfferPrice1);
+            Assert.Equal(new[] { "11.72", "11.71", "-", "-", "-" }, model.M_nBidPrices);
+            Assert.Equal("3", model.M_nBidQtys[1]);
+            Assert.Equal("11.78", model.M_nOfferPrices[4]);
+            Assert.Equal("9", model.M_nOfferQtys[4]);
             Assert.Equal(11740, model.M_nOfferPrice1_Double);
             Assert.Equal("-", model.M_nOpenPrice);
             Assert.Equal(11740u, IPRUtil.GetPriceFormValue(model.M_nOfferPrice1));
