@@ -4,6 +4,7 @@ using LitJson;
 using TradeClient.DataCenter;
 using TradeClient.Model;
 using TradeClient.NetWork;
+using TradeClient.UserInterface;
 using TradeClient.UserInterface.InOutManager;
 using TradeClient.UserInterface.SelectFunction;
 using TradeClient.Utils;
@@ -91,6 +92,10 @@ namespace TradeClient.Controllers
 
             List<AccountMoneyResult> list = new List<AccountMoneyResult> { money };
             AppDataCenter.SharedInstance.AccountMoneyList = list;
+            if (IPRMainWindow.IsCreatedInstance())
+            {
+                IPRMainWindow.SharedInstance.OrderPage.orderCtrl.UpdateAvailableMoney();
+            }
             if (selectFuncPage != null)
             {
                 selectFuncPage.HandleSelectMoney(list);
