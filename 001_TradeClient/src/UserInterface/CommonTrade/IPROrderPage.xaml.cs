@@ -116,27 +116,61 @@ namespace TradeClient.UserInterface.CommonTrade
         #endregion
 
         /// <summary>
+        /// 本交易商当天的预埋单文件
+        /// </summary>
+        private string PreOrderPath
+        {
+            get { return IPRConfig.PRE_ORDER_LOCAL_FLODER + AppDataCenter.SharedInstance.TraderId + IPRConfig.PRE_ORDER_LOCAL_PATH_END; }
+        }
+
+        private XmlDocument preOrderDoc = null;
+
+        /// <summary>
         /// 读入本交易商当天的预埋单文件
         /// </summary>
         public void LoadXml()
         {
-            string path = IPRConfig.PRE_ORDER_LOCAL_FLODER + AppDataCenter.SharedInstance.TraderId + IPRConfig.PRE_ORDER_LOCAL_PATH_END;
-            if (!File.Exists(path))
+            if (!File.Exists(PreOrderPath))
             {
                 PreOrderDataGrid.ItemsSource = null;
                 return;
             }
-            XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.XmlResolver = null;
-            xmlDoc.Load(path);
-            PreOrderDataGrid.ItemsSource = xmlDoc.SelectNodes("orders/order").Cast<XmlNode>().Select(order => new
+            preOrderDoc = new XmlDocument();
+            preOrderDoc.XmlResolver = null;
+            preOrderDoc.Load(PreOrderPath);
+            PreOrderDataGrid.ItemsSource = preOrderDoc.SelectNodes("orders/order").Cast<XmlNode>().Select(order => new
             {
                 WareId = order["wareid"].InnerText,
                 BuyOrSal = order["buyOrSal"].InnerText == "B" ? "买入" : "卖出",
                 Price = IPRUtil.GetShowPriceString(order["price"].InnerText),
                 Quotity = order["quotity"].InnerText,
-                Time = order["currenttime"].InnerText
+                Time = order["currenttime"].InnerText,
+                Status = order["status"].InnerText == "0" ? "未发送" : "已发送"
             }).ToList();
+        }
+
+        /// <summary>
+        /// 发送选中的预埋单（价格、数量已是协议值），状态记为 1
+        /// </summary>
+        private void SendPreOrder_Click(object sender, RoutedEventArgs e)
+        {
+            if (PreOrderDataGrid.SelectedIndex < 0)
+            {
+                IPRApp.SharedInstance.ShowAlert("请先选择要发送的预埋单");
+                return;
+            }
+            XmlNode node = preOrderDoc.SelectNodes("orders/order")[PreOrderDataGrid.SelectedIndex];
+            TC_ORDER_REQ order = new TC_ORDER_REQ();
+            order.m_cWare = IPRUtil.CopyToCharArray(node["wareid"].InnerText, 0, 12);
+            order.m_nPrice = uint.Parse(node["price"].InnerText);
+            order.m_cBuyOrSal = node["buyOrSal"].InnerText[0];
+            order.m_nOrderType = short.Parse(node["orderType"].InnerText);
+            order.m_nQuotity = int.Parse(node["quotity"].InnerText);
+            order.m_cOpenOrFlat = 'A';
+            CoreOrderControl.GetInstance.DoOrder(order, true);
+            node["status"].InnerText = "1";
+            preOrderDoc.Save(PreOrderPath);
+            LoadXml();
         }
     }
 }
