@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using System.Windows;
 
 // CBMarkButton、CBHeaderWindow 的默认样式在本程序集的 Themes/Generic.xaml
@@ -10,5 +12,16 @@ namespace TradeClient
     /// </summary>
     public partial class App : Application
     {
+        /// <summary>
+        /// 短日期为 yyyy-MM-dd：各查询页按这个格式写入、读出 DatePicker.Text
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            CultureInfo culture = (CultureInfo)CultureInfo.CurrentCulture.Clone();
+            culture.DateTimeFormat.ShortDatePattern = "yyyy-MM-dd";
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            Thread.CurrentThread.CurrentCulture = culture;
+            base.OnStartup(e);
+        }
     }
 }
