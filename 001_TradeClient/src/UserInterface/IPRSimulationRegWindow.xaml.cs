@@ -131,12 +131,12 @@ namespace TradeClient.UserInterface
         private void OkButtonClick(object sender, RoutedEventArgs e)
         {
             // One button has two roles: it submits the code until the result grid is visible, then
-            // it closes the window.
+            // it goes back to the login window ("返回登录").
             if (OkButton.Equals(sender))
             {
                 if (SuccessGrid.Visibility == Visibility.Visible)
                 {
-                    Close();
+                    CBClose();
                 }
                 else
                 {
@@ -229,6 +229,8 @@ namespace TradeClient.UserInterface
                 isWait = true;
                 CoreLoginControl.SharedLoginControl.CoreSimulateRegister(this);
                 while (isWait) { Thread.Sleep(10); }
+                // 断开模拟注册用的交易连接，返回登录时重新连接
+                CoreLoginControl.SharedLoginControl.CloseTraderConnect();
             };
             worker.RunWorkerCompleted += (wsender, we) =>
             {
