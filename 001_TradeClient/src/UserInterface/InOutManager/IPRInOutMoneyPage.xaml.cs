@@ -677,7 +677,7 @@ namespace TradeClient.UserInterface.InOutManager
 
                                         JsonData jd = new JsonData();
                                         jd["In_or_out"] = (JsonData)1;
-                                        jd["Amount"] = (JsonData)(Int64)(double.Parse(money) * 1000);
+                                        jd["Amount"] = (JsonData)Convert.ToInt64(double.Parse(money) * 1000);
                                         jd["Trader"] = (JsonData)AppDataCenter.SharedInstance.TraderId;
                                         jd["Apply_from"] = (JsonData)0;
                                         jd["Nickpwd"] = (JsonData)INBAES.EncryptToBase64String(EncryptUtils.ToMD5Encrypt16(outNickpwd));
