@@ -122,10 +122,11 @@ namespace TradeClient.UserInterface.SelectFunction
                             foreach (OnlineBuyInitWare item in lsContacts)
                             {
                                 M_nContNum += item.M_nContNum;
-                                // Amounts are summed as integers scaled by 1000, so "12.345" adds
-                                // 12345. A value that fails to parse throws into the catch below.
-                                M_nBrokerage += Int64.Parse(((Double.Parse(item.M_nBrokerage)) * 1000).ToString());
-                                M_nDealMoney += Int64.Parse(((Double.Parse(item.M_nDealMoney)) * 1000).ToString());
+                                // Amounts are summed as integers scaled by 1000, so "12.35" adds
+                                // 12350 (rounded, as 2.01 * 1000 is 2009.9999999999998). A value
+                                // that fails to parse throws into the catch below.
+                                M_nBrokerage += Int64.Parse(((Double.Parse(item.M_nBrokerage)) * 1000).ToString("0"));
+                                M_nDealMoney += Int64.Parse(((Double.Parse(item.M_nDealMoney)) * 1000).ToString("0"));
 
                             }
                             totalModel.M_nBrokerage = M_nBrokerage.ToString();
