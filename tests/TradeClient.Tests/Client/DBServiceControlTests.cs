@@ -15,7 +15,7 @@ namespace TradeClient.Tests
     public class DBServiceControlTests
     {
         // The body is Base64 text of IPRHttpStruct.HEAD + prefix + JSON.
-        static (IPRHttpStruct.HEAD head, string prefix, JsonData json) Parse(byte[] body)
+        internal static (IPRHttpStruct.HEAD head, string prefix, JsonData json) Parse(byte[] body)
         {
             byte[] packet = Convert.FromBase64String(Encoding.ASCII.GetString(body));
             IPRHttpStruct.HEAD head = (IPRHttpStruct.HEAD)IPRUtil.BytesToStruct(packet, typeof(IPRHttpStruct.HEAD));

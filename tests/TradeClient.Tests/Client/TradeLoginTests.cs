@@ -10,6 +10,7 @@ using static TradeClient.NetWork.IPRCommunication;
 
 namespace TradeClient.Tests
 {
+    [Collection("Server settings")]
     public class TradeLoginTests
     {
         [Fact]
