@@ -79,8 +79,9 @@ namespace TradeClient.UserInterface.TopMenu.Price
 
             // The -1 key holds a copy of every quote, so after the ascending key sort the
             // all-products tab always comes first, ahead of every market id of zero or more. Any
-            // market id below -1 would sort in front of it.
-            Markets.Add(AllWareKey, new List<CoreWareModel>(list));
+            // market id below -1 would sort in front of it. The copy is coreWareList, the list
+            // RankWareRefresh sorts, so the ranking page shows this tab by increase.
+            Markets.Add(AllWareKey, coreWareList = new List<CoreWareModel>(list));
 
 
             INBUIHelper.RunOnUIThread(() =>
@@ -412,8 +413,7 @@ namespace TradeClient.UserInterface.TopMenu.Price
         
         public void RankWareRefresh()
         {
-            // Only coreWareList is sorted, but the refresh is on the selected tab's grid, whose
-            // rows come from another list; the sort shows only if that list is the same object.
+            // coreWareList is the all-wares tab's list, the tab selected first.
             coreWareList.Sort(CoreWareModel.CompareWithIncrease);
             WareQuotListControl quotList = GetCurrentWareQuotListControl();
             if (quotList != null)
