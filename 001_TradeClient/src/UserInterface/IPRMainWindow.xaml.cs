@@ -134,7 +134,7 @@ namespace TradeClient.UserInterface
         private CoreWareModel currentWare = null;
 
         /// <summary>
-        /// 当前商品，报价盘和下单页的五档报价显示它
+        /// 当前商品，报价盘和下单页的五档报价显示它，下单控件选中它（MakeSelectWare）
         /// </summary>
         public CoreWareModel CurrentWare
         {
@@ -144,6 +144,7 @@ namespace TradeClient.UserInterface
                 currentWare = value;
                 QuotPanel.DataContext = value;
                 OrderPage.quotCtrl.DataContext = value;
+                OrderPage.orderCtrl.MakeSelectWare(value == null ? null : value.M_cWare);
                 UpdateTickGridData();
             }
         }
