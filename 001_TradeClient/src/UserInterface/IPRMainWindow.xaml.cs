@@ -345,7 +345,7 @@ namespace TradeClient.UserInterface
         }
 
         /// <summary>
-        /// 查询支持的银行存入 AppDataCenter.SupportBanks（显示银行名，值为 Bank_code，签约时作银行代码），再回调
+        /// 查询支持的银行存入 AppDataCenter.SupportBanks，再回调
         /// </summary>
         public void SelectSupportBank(HttpManager.OnSuccessEventHandle succHander, HttpManager.OnFailedEventHandle failHander)
         {
@@ -362,7 +362,7 @@ namespace TradeClient.UserInterface
                     BindingList<CustomComboBoxItem> bankList = new BindingList<CustomComboBoxItem>();
                     for (int i = 0; i < banks.Count; i++)
                     {
-                        bankList.Add(new CustomComboBoxItem(banks[i]["Bank_name"].ToString(), banks[i]["Bank_code"].ToString()));
+                        bankList.Add(new CustomComboBoxItem(banks[i]["Bank_name"].ToString(), banks[i]["Bank_name"].ToString()));
                     }
                     AppDataCenter.SharedInstance.SupportBanks = bankList;
                 }
