@@ -1,5 +1,3 @@
-using TradeClient.Utils;
-
 namespace TradeClient.Model
 {
     /// <summary>
@@ -36,12 +34,10 @@ namespace TradeClient.Model
         public string BuyInitWareOfMoney { get; set; }
 
         /// <summary>
-        /// 报表中的成交笔数、手续费和成交金额。金额存协议值（元乘 1000，合计行亦然），读出时为显示值
+        /// 报表中的成交笔数、手续费和成交金额（显示值）
         /// </summary>
         public uint M_nContNum { get; set; }
-        private string brokerage;
-        public string M_nBrokerage { get => IPRUtil.GetShowPriceString(brokerage); set => brokerage = value; }
-        private string dealMoney;
-        public string M_nDealMoney { get => IPRUtil.GetShowPriceString(dealMoney); set => dealMoney = value; }
+        public string M_nBrokerage { get; set; }
+        public string M_nDealMoney { get; set; }
     }
 }

@@ -122,16 +122,17 @@ namespace TradeClient.UserInterface.SelectFunction
                             foreach (OnlineBuyInitWare item in lsContacts)
                             {
                                 M_nContNum += item.M_nContNum;
-                                // Amounts are summed as integers scaled by 1000, so "12.35" adds
-                                // 12350 (rounded, as 2.01 * 1000 is 2009.9999999999998). A value
-                                // that fails to parse throws into the catch below.
+                                // Amounts (yuan, as shown) are summed as integers scaled by 1000, so
+                                // "12.35" adds 12350 (rounded, as 2.01 * 1000 is 2009.9999999999998).
+                                // A value that fails to parse throws into the catch below.
                                 M_nBrokerage += Int64.Parse(((Double.Parse(item.M_nBrokerage)) * 1000).ToString("0"));
                                 M_nDealMoney += Int64.Parse(((Double.Parse(item.M_nDealMoney)) * 1000).ToString("0"));
 
                             }
-                            totalModel.M_nBrokerage = M_nBrokerage.ToString();
+                            // The sums are back in yuan, like the detail rows above them.
+                            totalModel.M_nBrokerage = IPRUtil.GetShowPriceString(M_nBrokerage.ToString());
                             totalModel.M_nContNum = M_nContNum;
-                            totalModel.M_nDealMoney = M_nDealMoney.ToString();
+                            totalModel.M_nDealMoney = IPRUtil.GetShowPriceString(M_nDealMoney.ToString());
                             // The total row is appended last, so it follows the detail rows in the
                             // grid. An empty list still gets a total row with zeros.
                             lsContacts.Add(totalModel);
