@@ -31,11 +31,15 @@ namespace TradeClient.UserInterface.CommonTrade
                     orderCtrl.UserControl_KeyDown(a, b);
                 }
             };
-            OrderTypeComboBox.SelectedIndex = 0;
         }
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
+            // 第一次显示时选限价买入：下单控件取价要用 MainWindow.OrderPage，构造时它还没有
+            if (OrderTypeComboBox.SelectedIndex < 0)
+            {
+                OrderTypeComboBox.SelectedIndex = 0;
+            }
             LoadXml();
             SelectEntrustOrder();
         }
