@@ -291,14 +291,15 @@ namespace TradeClient.NetWork
         }
 
         /// <summary>
-        /// Failure handlers run on whichever thread hit the error: the UI-free callback thread, or
-        /// the caller of CreateHttp.
+        /// OnFailed handlers run on the UI thread, as OnSuccess handlers do (most of them touch the
+        /// window that started the request); OnFailedWithSender runs on the thread that hit the error.
         /// </summary>
         private void Failed(String error)
         {
-            if (pv != null)
+            OnFailedEventHandle failed = pv;
+            if (failed != null)
             {
-                pv(error);
+                IPRUtil.DoActionInUIThread(() => failed(error));
             }
 
             if (py != null) 
