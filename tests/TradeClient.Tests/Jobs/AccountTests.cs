@@ -52,7 +52,7 @@ namespace TradeClient.Tests
             listener.Stop();
         }
 
-        static T Receive<T>(Socket server)
+        internal static T Receive<T>(Socket server)
         {
             byte[] packet = new byte[Marshal.SizeOf(typeof(T))];
             for (int read = 0; read < packet.Length; )
