@@ -151,9 +151,10 @@ namespace TradeClient.UserInterface {
 					}catch(Exception ex) {
 						throw new Exception("清杀已打开该客户端出错："+ex.Message);
 					}
-					Close ();
+					// 先显示更新窗口再关闭本窗口：关掉最后一个窗口会让程序退出
 					AutoUpdateWindow auto=new AutoUpdateWindow(updateUrl);
 					auto.Show ();
+					Close ();
 				} else {
 					Process.GetCurrentProcess().Kill();
 				}

@@ -340,9 +340,9 @@ namespace TradeClient.UserInterface
                         throw new Exception("清杀已打开该客户端出错：" + ex.Message);
                     }
 
-                    Close();
                     AutoUpdateWindow autoUpdateWindow = new AutoUpdateWindow(updateUrl);
                     autoUpdateWindow.Show();
+                    Close();
                 }
                 else
                 {
