@@ -65,7 +65,7 @@ namespace TradeClient.Utils
         /// </summary>
         public static void ShowWindow<T>(ref T window, string className) where T : class, new()
         {
-            Window opened = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w is T && w.GetType().Name == className);
+            Window opened = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w is T && w.GetType().FullName == className);
             window = (T)(object)opened ?? new T();
             Window shown = (Window)(object)window;
             shown.Show();
