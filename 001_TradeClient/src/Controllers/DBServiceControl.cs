@@ -66,9 +66,16 @@ namespace TradeClient.Controllers
             http.OnSuccess += (result, data) => HandleResult(code, IPRUtil.ParseBodyJsonString(IPRUtil.Decompress(data)));
             http.OnFailed += error =>
             {
+                // 启动画面检查版本时连不上服务器：转到登录窗口，登录时再检查（IPRLoginWindow.CheckVersionUpdate）
+                UserInterface.CheckUpdateWindow splash = DataCenter.AppDataCenter.SharedInstance.CheckUpdateWindow;
+                if (code == REQUESTPACKAGE_VERSION && splash != null)
+                {
+                    splash.HandlerServerErrorException();
+                    return;
+                }
                 JsonData json = new JsonData();
                 json["ErrMsg"] = error;
-                IPRUtil.DoActionInUIThread(() => HandleResult(code, json.ToJson()));
+                HandleResult(code, json.ToJson());
             };
         }
 
