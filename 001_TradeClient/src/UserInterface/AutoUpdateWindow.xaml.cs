@@ -239,7 +239,8 @@ namespace TradeClient.UserInterface
                        "                        rd \"{1}\" \r\n" +
                        "                        start {0}\r\n" +
                        "                        del %0",
-                      AppDomain.CurrentDomain.FriendlyName,
+                      // .NET 上 FriendlyName 是不带 .exe 的程序名；批处理要删得掉正在运行的程序文件（即进程已退出）才复制
+                      AppDomain.CurrentDomain.FriendlyName + ".exe",
                         this.zipFilepath,
                         copyText,
                         Directory.GetCurrentDirectory(),
