@@ -25,8 +25,8 @@ namespace TradeClient.Tests
             }, 90));
             Assert.Equal(IPRHttpStruct.REQUESTPACKAGE_VERSION, version.head.Type);
             Assert.Equal("", version.prefix);
-            Assert.Equal("1.0.0.0", (string)version.json["OtaVer"]);
-            Assert.Equal(1, (long)version.json["Firmid"]);
+            Assert.Equal(IPRUtil.GetCurrentVersion(), (string)version.json["OtaVer"]);
+            Assert.Equal(IPRConfig.CURRENT_UPDATE_FIRMER_ID, (long)version.json["Firmid"]);
         }
 
         [Fact]
