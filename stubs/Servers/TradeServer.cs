@@ -167,7 +167,8 @@ namespace StubServers
             Program.Log("消息 → " + traderId + "：" + text);
             if (traders.ContainsKey(traderId))
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                // 客户端的消息框按唯一的半角冒号拆成标题和正文
+                byte[] bytes = Encoding.UTF8.GetBytes("交易通知:" + text.Replace(':', '：'));
                 OM_MESSAGE_REQ message = new OM_MESSAGE_REQ
                 {
                     m_nDate = (uint)Program.Today, m_nTime = (uint)Program.NowTime, m_nCount = (uint)bytes.Length,
