@@ -18,36 +18,30 @@ namespace TradeClient.Utils
     {
         #region 界面线程
 
-        private static void InvokeInUIThread(Action action, bool wait)
+        /// <summary>
+        /// 在界面线程上执行并等它结束；已在界面线程或没有界面时直接执行
+        /// </summary>
+        public static void DoActionInUIThread(Action action)
         {
             Application app = Application.Current;
             if (app == null || app.Dispatcher.CheckAccess())
             {
                 action();
             }
-            else if (wait)
+            else
             {
                 app.Dispatcher.Invoke(action);
             }
-            else
-            {
-                app.Dispatcher.BeginInvoke(action);
-            }
-        }
-
-        public static void DoActionInUIThread(Action action)
-        {
-            InvokeInUIThread(action, true);
         }
 
         public static void MainThreadInvoke(Action action)
         {
-            InvokeInUIThread(action, true);
+            DoActionInUIThread(action);
         }
 
         public static void DoBeginInvokeInUIThread(Action action)
         {
-            InvokeInUIThread(action, false);
+            INBUIHelper.RunOnUIThread(action);
         }
 
         public static void RunOnUIThread(Action action)
