@@ -319,8 +319,7 @@ namespace TradeClient.Utils
 
         public static double SafeGetDouble(string value)
         {
-            double number;
-            return double.TryParse(value, out number) ? number : 0;
+            return BellaTix.Constant.Common.SafeGetDouble(value);
         }
 
         /// <summary>
