@@ -26,7 +26,6 @@ namespace TradeClient.Model
         public uint[] m_nOfferPrice;
         public uint[] m_nOfferQty;
         public long m_nTotalShare;
-        public int m_nAvgPrice;
 
         public WareQuotModel(QC_WARE_QUOT_ANSW.WareQuot quot)
         {
@@ -48,7 +47,6 @@ namespace TradeClient.Model
             m_nOfferPrice = quot.m_nOfferPrice;
             m_nOfferQty = quot.m_nOfferQty;
             m_nTotalShare = quot.m_nTotalShare;
-            m_nAvgPrice = quot.m_nAvgPrice;
         }
     }
 }
