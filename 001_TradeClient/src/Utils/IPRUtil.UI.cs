@@ -66,9 +66,12 @@ namespace TradeClient.Utils
             shown.Activate();
         }
 
+        /// <summary>
+        /// 确认框（IPRApp.ShowConfirm 的 MessageBoxWindow），按了确定返回 true
+        /// </summary>
         public static bool IsConfirm(string content, string title)
         {
-            return MessageBox.Show(content, title, MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK;
+            return Controllers.IPRApp.SharedInstance.ShowConfirm(content, title);
         }
 
         public static void RequestWaitLoading(BusyIndicator busy, string text)
