@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using TradeClient.Controllers;
 using TradeClient.NetWork;
-using TradeClient.UserInterface;
 using TradeClient.Utils;
 using Xunit;
 using ZenreRel;
@@ -24,42 +21,19 @@ namespace TradeClient.Tests
         [Fact]
         public void DemoRegisterAndMoneyRefreshReachTheTradeServer()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            IPRUtil.SetServiceConfig(new ServiceInfo("test", "test", "127.0.0.1") { TradePort = ((IPEndPoint)listener.LocalEndpoint).Port.ToString(), QuotPort = "1", MiniQuotPort = "2" });
-            IPRRequstManager manager = IPRRequstManager.SharedTraderRequestManager;
-            manager.onConnected = connected =>
+            LoopbackTradeServer.Run(manager =>
             {
-                if (connected)
-                {
-                    manager.SimulateRegister();
-                    manager.RequestMoneyRecord(88);
-                }
-            };
-            manager.StartConnectToServer();
-
-            using (Socket server = listener.AcceptSocket())
+                manager.SimulateRegister();
+                manager.RequestMoneyRecord(88);
+            }, server =>
             {
-                server.ReceiveTimeout = 10000;
-                TC_SIMULATE_REGISTER_REQ register = Receive<TC_SIMULATE_REGISTER_REQ>(server);
+                TC_SIMULATE_REGISTER_REQ register = LoopbackTradeServer.Receive<TC_SIMULATE_REGISTER_REQ>(server);
                 Assert.Equal((byte)IPRConsts.Packet.PTYPE_TC_SIMULATE_REGISTER_REQ, register.m_Head.m_nType);
                 Assert.Equal(Marshal.SizeOf(typeof(TC_SIMULATE_REGISTER_REQ)), register.m_Head.m_nLen);
-                TC_TRADER_MONEY_REQ money = Receive<TC_TRADER_MONEY_REQ>(server);
+                TC_TRADER_MONEY_REQ money = LoopbackTradeServer.Receive<TC_TRADER_MONEY_REQ>(server);
                 Assert.Equal((byte)IPRConsts.Packet.PTYPE_TC_TRADER_MONEY_REQ, money.m_Head.m_nType);
                 Assert.Equal(88, money.m_nTraderID);
-            }
-            manager.TSShutDown();
-            listener.Stop();
-        }
-
-        internal static T Receive<T>(Socket server)
-        {
-            byte[] packet = new byte[Marshal.SizeOf(typeof(T))];
-            for (int read = 0; read < packet.Length; )
-            {
-                read += server.Receive(packet, read, packet.Length - read, SocketFlags.None);
-            }
-            return (T)IPRUtil.BytesToStruct(packet, typeof(T));
+            });
         }
 
         [Fact]

@@ -1,8 +1,4 @@
-using System.Net;
-using System.Net.Sockets;
 using TradeClient.NetWork;
-using TradeClient.UserInterface;
-using TradeClient.Utils;
 using Xunit;
 using static TradeClient.NetWork.IPRCommunication;
 
@@ -19,38 +15,25 @@ namespace TradeClient.Tests
         [Fact]
         public void QueriesReachTheTradeServer()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            IPRUtil.SetServiceConfig(new ServiceInfo("test", "test", "127.0.0.1") { TradePort = ((IPEndPoint)listener.LocalEndpoint).Port.ToString(), QuotPort = "1", MiniQuotPort = "2" });
-            IPRRequstManager manager = IPRRequstManager.SharedTraderRequestManager;
-            manager.onConnected = connected =>
+            LoopbackTradeServer.Run(manager =>
             {
-                if (connected)
-                {
-                    manager.QueryPageOrder(66, 50, 50);
-                    manager.QueryPageContractRecord(66, 0, 100);
-                    manager.QueryCancelRecord(66);
-                }
-            };
-            manager.StartConnectToServer();
-
-            using (Socket server = listener.AcceptSocket())
+                manager.QueryPageOrder(66, 50, 50);
+                manager.QueryPageContractRecord(66, 0, 100);
+                manager.QueryCancelRecord(66);
+            }, server =>
             {
-                server.ReceiveTimeout = 10000;
-                TC_ORDER_PAGE_QUERY_REQ entrusts = AccountTests.Receive<TC_ORDER_PAGE_QUERY_REQ>(server);
+                TC_ORDER_PAGE_QUERY_REQ entrusts = LoopbackTradeServer.Receive<TC_ORDER_PAGE_QUERY_REQ>(server);
                 Assert.Equal((byte)IPRConsts.Packet.PTYPE_TC_ORDER_PAGE_QUERY_REQ, entrusts.m_Head.m_nType);
                 Assert.Equal(66, entrusts.m_nTraderID);
                 Assert.Equal(50u, entrusts.m_nOffset);
-                TC_CONTRACT_PAGE_QUERY_REQ deals = AccountTests.Receive<TC_CONTRACT_PAGE_QUERY_REQ>(server);
+                TC_CONTRACT_PAGE_QUERY_REQ deals = LoopbackTradeServer.Receive<TC_CONTRACT_PAGE_QUERY_REQ>(server);
                 Assert.Equal((byte)IPRConsts.Packet.PTYPE_TC_CONTRACT_PAGE_QUERY_REQ, deals.m_Head.m_nType);
                 Assert.Equal(100u, deals.m_nCount);
-                OM_ORDER_QUERY_REQ cancels = AccountTests.Receive<OM_ORDER_QUERY_REQ>(server);
+                OM_ORDER_QUERY_REQ cancels = LoopbackTradeServer.Receive<OM_ORDER_QUERY_REQ>(server);
                 Assert.Equal((byte)IPRConsts.Packet.PTYPE_OM_ORDER_QUERY_REQ, cancels.m_Head.m_nType);
                 Assert.Equal(OM_ORDER_QUERY_REQ.m_CANCEL_FLAT, cancels.m_nType);
                 Assert.Equal(66, cancels.m_nID);
-            }
-            manager.TSShutDown();
-            listener.Stop();
+            });
         }
     }
 }
