@@ -154,7 +154,7 @@ namespace TradeClient.Utils
 
         public static bool IsNumber(string str)
         {
-            return !string.IsNullOrEmpty(str) && str.All(char.IsDigit);
+            return PELVONOR.Utils.ValidatorHelper.IsNumeric(str);
         }
 
         #endregion
