@@ -71,6 +71,8 @@ namespace TradeClient.Controllers
             {
                 window.Close();
             }
+            // 下单、撤单之后重新查询下单页的当日委托
+            AppDataCenter.SharedInstance.MainWindow.OrderPage.SelectEntrustOrder();
             if (answer.m_nOrderNo != 0)
             {
                 IPRApp.SharedInstance.ShowAlert("下单成功，订单号：" + answer.m_nOrderNo);

@@ -513,6 +513,10 @@ namespace TradeClient.DataCenter
                 this.KLineCtrl.UpdateTickControl(wareId);
                 this.KLineCtrl.SelectWareTickByPage(wareId, tick.m_nTotal);
             }
+            if (this.MainWindow != null)
+            {
+                this.MainWindow.UpdateTickGridData();
+            }
 
             CCLog.Info("接收到成交明细记录 --> " + ticklist.ToString());
         }

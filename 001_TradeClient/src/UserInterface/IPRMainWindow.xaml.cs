@@ -145,6 +145,11 @@ namespace TradeClient.UserInterface
                 QuotPanel.DataContext = value;
                 OrderPage.quotCtrl.DataContext = value;
                 OrderPage.orderCtrl.MakeSelectWare(value == null ? null : value.M_cWare);
+                // 还没有分笔成交时先请求，应答到达后由 AppDataCenter.HandleWareTickData 显示
+                if (value != null && AppDataCenter.SharedInstance.GetWareTickListOfWare(value.M_cWare) == null)
+                {
+                    AppDataCenter.SharedInstance.SelectWareTick(value.M_cWare, 0, 0, IPRConfig.DEAL_DETAIL_REQ_NUM);
+                }
                 UpdateTickGridData();
             }
         }
@@ -161,7 +166,11 @@ namespace TradeClient.UserInterface
             if (sender == QuotTimeSpanButton)
                 ShowInTopGrid(WareQuotListView);
             else if (sender == RankTimeSpanButton)
+            {
+                // 按最新的涨幅重新排行
+                WareQuotRankListView.RankWareRefresh();
                 ShowInTopGrid(WareQuotRankListView);
+            }
             else if (sender == IndexTimeSpanButton)
                 ShowInTopGrid(IndexQuotListView);
             else
@@ -305,6 +314,7 @@ namespace TradeClient.UserInterface
         public void didDisConnectTradeServer()
         {
             Login_user_label.Content = " 交易服务器连接已断开 ";
+            CoreLoginControl.SharedLoginControl.CloseTraderConnect();
             ShowLockPage(false);
         }
 

@@ -128,8 +128,8 @@ namespace ZenraTra
                 // Set before closing so that later failed sends do not report the same break
                 // again. Only connectExCallback clears it.
                 timedOut = true;
-                // The wait loop below ends only when a connect callback runs, which needs a new
-                // connect through Reconnect or StartConnectToServer.
+                // The wait loop below ends when a connect callback runs, which needs a new
+                // connect through Reconnect or StartConnectToServer, or on shutdown (bAlive).
                 if (bAlive)
                 {
                     //close the socket and notify the connection break

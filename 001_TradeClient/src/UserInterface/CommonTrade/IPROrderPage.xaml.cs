@@ -84,7 +84,7 @@ namespace TradeClient.UserInterface.CommonTrade
 
         #region 当日委托与撤单
 
-        private void SelectEntrustOrder()
+        internal void SelectEntrustOrder()
         {
             if (AppDataCenter.SharedInstance.TraderId != 0)
             {

@@ -41,6 +41,7 @@ namespace TradeClient.UserInterface.KLine
             ContentGrid.Children.Add(kLineView);
             kLineView.WareId = ware.M_cWare;
             kLineView.RequestHistoryDataDelegate = RequestHistoryData;
+            kLineView.DrawLabelDelegate = DrawLabelContent;
             techActions = new Action[] { kLineView.DrawTechVolume, kLineView.DrawTechMACD, kLineView.DrawTechKDJ, kLineView.DrawTechRSI,
                 kLineView.DrawTechWR, kLineView.DrawTechPSY, kLineView.DrawTechBIAS, kLineView.DrawTechBRAR, kLineView.DrawTechCCI,
                 kLineView.DrawTechDMI, kLineView.DrawTechCR, kLineView.DrawTechDMA, kLineView.DrawTechTRIX };
@@ -63,10 +64,10 @@ namespace TradeClient.UserInterface.KLine
             {
                 PeriodComboBox.SelectedIndex = 0;
             }
+            // 成交明细在主窗口选中商品（CurrentWare）时已请求
             if (AppDataCenter.SharedInstance.GetWareTickListOfWare(ware.M_cWare) == null)
             {
                 tickRequestStart = 0;
-                AppDataCenter.SharedInstance.SelectWareTick(ware.M_cWare, 0, 0, IPRConfig.DEAL_DETAIL_REQ_NUM);
             }
             else
             {
@@ -80,6 +81,7 @@ namespace TradeClient.UserInterface.KLine
         private void PeriodComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             int index = PeriodComboBox.SelectedIndex;
+            bool wasTrend = isTrend;
             isTrend = index == 0;
             period = isTrend ? (short)1 : (short)AppDataCenter.SharedInstance.EKLINE_PERIOD[index - 1];
             kLineView.TimeSpan = period;
@@ -92,6 +94,11 @@ namespace TradeClient.UserInterface.KLine
             else
             {
                 kLineView.DrawCandle();
+                // 从分时切到K线：分时成交量换成K线成交量
+                if (wasTrend)
+                {
+                    kLineView.DrawTechVolume();
+                }
             }
             kLineView.SetTitle(ware.M_nWareName, (string)PeriodComboBox.SelectedItem);
             AppDataCenter.SharedInstance.QuotWareTrend(ware.M_cWare, period, 0, (short)IPRConfig.ReqKLineCount);
@@ -103,6 +110,22 @@ namespace TradeClient.UserInterface.KLine
         private void RequestHistoryData()
         {
             AppDataCenter.SharedInstance.QuotWareTrendHistory(ware.M_cWare, period, kLineView.ReqKlineStart + kLineView.ReqKlineCount, (short)kLineView.ReqKlineCount);
+        }
+
+        /// <summary>
+        /// 标签：询问标签文字后画出，不输入则退出标签模式
+        /// </summary>
+        private void DrawLabelContent(INBKLineView view)
+        {
+            string content = Microsoft.VisualBasic.Interaction.InputBox("请输入标签内容", "标签");
+            if (string.IsNullOrEmpty(content))
+            {
+                view.SetDrawStatusNone();
+            }
+            else
+            {
+                view.DrawLabelWithContent(content, view.FontSize, System.Windows.Media.Colors.White);
+            }
         }
 
         private void LineButton_Click(object sender, RoutedEventArgs e)
@@ -142,6 +165,15 @@ namespace TradeClient.UserInterface.KLine
             if (items != null)
             {
                 kLineView.KlinesModels = items;
+            }
+            // 图上的买价、卖价框
+            WareQuotModel quot = AppDataCenter.SharedInstance.GetWareQuotByWareId(wareId);
+            if (quot != null)
+            {
+                kLineView.WareQuot.m_nBidPrice = quot.m_nBidPrice[0];
+                kLineView.WareQuot.m_nOfferPrice = quot.m_nOfferPrice[0];
+                kLineView.WareQuot.m_nGapUad = quot.m_nUpGad;
+                kLineView.UpdateWareQuot();
             }
         }
 
