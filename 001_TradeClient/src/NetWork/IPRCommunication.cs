@@ -828,7 +828,7 @@ namespace TradeClient.NetWork
             public char[] m_cNickName;
 
             /// <summary>
-            /// m_nType 取值：按交易商查询已成交、已撤单订单
+            /// m_nType value: query a trader's filled and cancelled orders.
             /// </summary>
             public const byte m_CANCEL_FLAT = (byte)IPRCommunication.EREQ_TYPE.ETYPE_TRADER;
         }

@@ -229,7 +229,7 @@ namespace TradeClient.UserInterface
                 isWait = true;
                 CoreLoginControl.SharedLoginControl.CoreSimulateRegister(this);
                 while (isWait) { Thread.Sleep(10); }
-                // 断开模拟注册用的交易连接，返回登录时重新连接
+                // The trade connection of the demo registration is closed; the next login connects again.
                 CoreLoginControl.SharedLoginControl.CloseTraderConnect();
             };
             worker.RunWorkerCompleted += (wsender, we) =>

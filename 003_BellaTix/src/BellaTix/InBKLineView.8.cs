@@ -27,13 +27,19 @@ namespace BellaTix
         }
 
         /// <summary>
-        /// Removes one indicator type: its records, then its pane. Only one pane is shown at a
-        /// time, so that is every pane below the chart.
+        /// Removes one indicator type: its records, then every child element and row of ContentGrid
+        /// whose name contains that type's pane name.
         /// </summary>
         public void DelateTechGrid(INBKLineConstant.TechType type)
         {
             int i = 0;
             INBKLineConstant.TechRecord item;
+            string name;
+            int childIndex;
+            FrameworkElement child;
+            int gridIndex = 0;
+            RowDefinition grid;
+
 
             for (i = 0; i < TechRecordList.Count; i++)
             {
@@ -43,7 +49,93 @@ namespace BellaTix
                     TechRecordList.Remove(item);
                 }
             }
-            RemoveTechPanes();
+
+            // The pane name is found from the indicator type and must match the Name prefix given
+            // to the pane's elements and rows when the pane was built.
+            switch (type)
+            {
+                case INBKLineConstant.TechType.KDJ:
+                    name = "KDJGrid";
+                    break;
+                case INBKLineConstant.TechType.RSI:
+                    name = "RSIGrid";
+                    break;
+                case INBKLineConstant.TechType.MACD:
+                    name = "MACDGrid";
+                    break;
+                case INBKLineConstant.TechType.Volume:
+                    name = "VolumeGrid";
+                    break;
+                case INBKLineConstant.TechType.BOLL:
+                    name = "BOLLGrid";
+                    break;
+                case INBKLineConstant.TechType.WR:
+                    name = "WRGrid";
+                    break;
+                case INBKLineConstant.TechType.PSY:
+                    name = "PSYGrid";
+                    break;
+                case INBKLineConstant.TechType.BIAS:
+                    name = "BIASGrid";
+                    break;
+                case INBKLineConstant.TechType.BRAR:
+                    name = "BRARGrid";
+                    break;
+                case INBKLineConstant.TechType.CCI:
+                    name = "CCIGrid";
+                    break;
+                case INBKLineConstant.TechType.DMI:
+                    name = "DMIGrid";
+                    break;
+                case INBKLineConstant.TechType.CR:
+                    name = "CRGrid";
+                    break;
+                // KD and any type without its own case share the pane name "2Grid".
+                case INBKLineConstant.TechType.KD:
+                    name = "2Grid";
+                    break;
+                case INBKLineConstant.TechType.DMA:
+                    name = "DMAGrid";
+                    break;
+                case INBKLineConstant.TechType.TRIX:
+                    name = "TRIXGrid";
+                    break;
+                case INBKLineConstant.TechType.TREND_VOL:
+                    name = "TREND_VOLGrid";
+                    break;
+                default:
+                    name = "2Grid";
+                    break;
+            }
+
+            for (childIndex = 0; childIndex < ContentGrid.Children.Count; childIndex++)
+            {
+                child = (FrameworkElement)ContentGrid.Children[childIndex];
+                // The match is by substring, not equality: every child whose Name contains the
+                // pane name is removed, so several elements that share one pane (chart, axis,
+                // label) can all be cleared in one pass.
+                if (child.Name.Contains(name))
+                {
+                    ContentGrid.Children.Remove(child);
+                    // Stepping the index back after a removal keeps the loop on the element that
+                    // has just shifted into this slot, so two matching children next to each other
+                    // are both removed.
+                    childIndex--;
+                }
+            }
+            for (gridIndex = 0; gridIndex < ContentGrid.RowDefinitions.Count; gridIndex++)
+            {
+                grid = (RowDefinition)ContentGrid.RowDefinitions[gridIndex];
+                // Rows are matched by the same substring rule as the children, so a pane's row
+                // definition is found by its name and not by its position.
+                if (grid.Name.Contains(name))
+                {
+                    ContentGrid.RowDefinitions.Remove(grid);
+                    // As with the children, the index steps back so the row that slides into this
+                    // position is still checked.
+                    gridIndex--;
+                }
+            }
         }
 
         /// <summary>
@@ -56,7 +148,10 @@ namespace BellaTix
         }
 
         /// <summary>
-        /// 移除K线图以外的指标面板、分割条和它们的行（面板名由资源表给出，不能按名字找）
+        /// Removes every child of ContentGrid but the chart, and every row below the chart's. The
+        /// panes are not found by the names DelateTechGrid matches ("VolumeGrid" and the like):
+        /// they are named otherwise, e.g. "VOLU" + n or "SpliterGridRow" + n, or from the hidden
+        /// string table.
         /// </summary>
         private void RemoveTechPanes()
         {

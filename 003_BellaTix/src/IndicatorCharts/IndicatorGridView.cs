@@ -12,7 +12,7 @@ namespace IndicatorCharts
         private int[] _fieldId;
 
         /// <summary>
-        /// BIAS：6日、12日（Calculate 只算两条）
+        /// BIAS: 6 and 12 days (Calculate computes only two lines).
         /// </summary>
         public IndicatorGridView(INBKLineView view) : base(view)
         {

@@ -12,7 +12,7 @@ namespace KLineCharts
         private int[] m_periods;
 
         /// <summary>
-        /// 成交量和它的5日、10日均线
+        /// Volume and its 5- and 10-day moving averages.
         /// </summary>
         public KLineGrid(INBKLineView view) : base(view)
         {

@@ -11,7 +11,7 @@ namespace KLineIndicators
 		private object m_periods;
 
 		/// <summary>
-		/// DMI：DI周期14，ADX 14，ADXR 6
+		/// DMI: DI period 14, ADX 14, ADXR 6.
 		/// </summary>
 		public KLineIndicatorGrid(INBKLineView view) : base(view)
 		{

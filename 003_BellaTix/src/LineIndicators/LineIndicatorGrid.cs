@@ -9,7 +9,7 @@ namespace LineIndicators
         private object m_params;
 
         /// <summary>
-        /// TRIX：三重平滑周期12，信号线9
+        /// TRIX: triple smoothing period 12, signal line 9.
         /// </summary>
         public LineIndicatorGrid(BellaTix.INBKLineView view) : base(view)
         {

@@ -12,7 +12,7 @@ namespace Charting.Indicators
 		private int[] periods;
 
 		/// <summary>
-		/// CR：周期26，三条均线10、20、40
+		/// CR: period 26, three moving averages of 10, 20 and 40.
 		/// </summary>
 		public IndicatorGrid(BellaTix.INBKLineView view) : base(view)
 		{

@@ -12,7 +12,7 @@ namespace Charting.Oscillators
 		private int[] periods;
 
 		/// <summary>
-		/// DMA：短期10（也是信号线周期），长期50
+		/// DMA: short period 10 (also the signal line's period), long period 50.
 		/// </summary>
 		public OscillatorGrid(BellaTix.INBKLineView view) : base(view)
 		{

@@ -15,7 +15,7 @@ namespace BellaTix.INBKLine.Views
         private string[] m_timeLabels;
 
         /// <summary>
-        /// 分时图的时间标签：从第一个交易节开始，每 TrendGridCount 分钟一个
+        /// Time-share labels: one every TrendGridCount minutes from the first trading section.
         /// </summary>
         public PELVONORTimeGrid(INBKLineView view) : base(view)
         {
