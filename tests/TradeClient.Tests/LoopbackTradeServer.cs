@@ -9,17 +9,19 @@ using TradeClient.Utils;
 namespace TradeClient.Tests
 {
     /// <summary>
-    /// A listener on this machine that the trade connection is pointed at (IPRUtil.SetServiceConfig): once
-    /// connected, send makes the requests, and receive reads them from the accepted socket
+    /// A listener on this machine that the trade connection, or with quot the quote connection, is pointed at
+    /// (IPRUtil.SetServiceConfig): once connected, send makes the requests, and receive reads them from the
+    /// accepted socket
     /// </summary>
     internal static class LoopbackTradeServer
     {
-        internal static void Run(Action<IPRRequstManager> send, Action<Socket> receive)
+        internal static void Run(Action<IPRRequstManager> send, Action<Socket> receive, bool quot = false)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            IPRUtil.SetServiceConfig(new ServiceInfo("test", "test", "127.0.0.1") { TradePort = ((IPEndPoint)listener.LocalEndpoint).Port.ToString(), QuotPort = "1", MiniQuotPort = "2" });
-            IPRRequstManager manager = IPRRequstManager.SharedTraderRequestManager;
+            string port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+            IPRUtil.SetServiceConfig(new ServiceInfo("test", "test", "127.0.0.1") { TradePort = quot ? "1" : port, QuotPort = quot ? port : "1", MiniQuotPort = "2" });
+            IPRRequstManager manager = quot ? IPRRequstManager.SharedQuotRequestManager : IPRRequstManager.SharedTraderRequestManager;
             manager.onConnected = connected =>
             {
                 if (connected)
@@ -34,18 +36,30 @@ namespace TradeClient.Tests
                 server.ReceiveTimeout = 10000;
                 receive(server);
             }
-            manager.TSShutDown();
+            if (quot)
+            {
+                manager.QSShutDown();
+            }
+            else
+            {
+                manager.TSShutDown();
+            }
             listener.Stop();
         }
 
         internal static T Receive<T>(Socket server)
         {
-            byte[] packet = new byte[Marshal.SizeOf(typeof(T))];
+            return (T)IPRUtil.BytesToStruct(ReceiveBytes(server, Marshal.SizeOf(typeof(T))), typeof(T));
+        }
+
+        internal static byte[] ReceiveBytes(Socket server, int length)
+        {
+            byte[] packet = new byte[length];
             for (int read = 0; read < packet.Length; )
             {
                 read += server.Receive(packet, read, packet.Length - read, SocketFlags.None);
             }
-            return (T)IPRUtil.BytesToStruct(packet, typeof(T));
+            return packet;
         }
     }
 }
