@@ -150,9 +150,12 @@ namespace StubServers
             return ++serial;
         }
 
+        /// <summary>
+        /// The ware's fee rate is in the client's unit, thousandths of a percent (150 = 0.15%)
+        /// </summary>
         public static long Fee(WareInfo ware, long amount)
         {
-            return amount * ware.Brokerage / 10000;
+            return amount * ware.Brokerage / 100000;
         }
 
         public static string Yuan(long money)

@@ -1,7 +1,7 @@
 // Stand-in for the quote server's market, for local runs only. Inside a trading section every price takes a random
 // step of up to two price steps each few seconds, within ten percent of the previous close; each step is kept as a
 // tick and in one-minute bars, and the trend and K-line answers are built from those bars. The bars of the days
-// before today are made by the same rule at start.
+// before today, and of today up to the start, are made by the same rule at start.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,22 +68,23 @@ namespace StubServers
                     days.Insert(0, int.Parse(day.ToString("yyyyMMdd")));
                 }
             }
+            days.Add(Program.Today);
             foreach (WareInfo info in Program.Data.Wares)
             {
                 WareState ware = new WareState { Info = info, Price = info.Price };
                 foreach (int date in days)
                 {
-                    ware.PrePrice = ware.Price;
-                    for (int minute = 0; minute < 24 * 60; minute++)
+                    ware.PrePrice = ware.Open = ware.High = ware.Low = ware.Price;
+                    ware.Volume = ware.Money = 0;
+                    // Today up to the start's minute, from which Step goes on
+                    for (int minute = 0; minute < (date == Program.Today ? DateTime.Now.Hour * 60 + DateTime.Now.Minute : 24 * 60); minute++)
                     {
                         for (int step = 0; step < 4 && InSection(minute); step++)
                         {
-                            Move(ware, date, minute);
+                            Move(ware, date, minute, step * 15);
                         }
                     }
                 }
-                ware.PrePrice = ware.Open = ware.High = ware.Low = ware.Price;
-                ware.Volume = ware.Money = 0;
                 Wares.Add(ware);
             }
         }
@@ -105,7 +106,7 @@ namespace StubServers
             }
             foreach (WareState ware in Wares)
             {
-                Move(ware, Program.Today, now.Hour * 60 + now.Minute);
+                Move(ware, Program.Today, now.Hour * 60 + now.Minute, now.Second);
                 ware.Time = Program.NowTime;
                 for (int i = 0; i < 5; i++)
                 {
@@ -116,7 +117,7 @@ namespace StubServers
             }
         }
 
-        private static void Move(WareState ware, int date, int minute)
+        private static void Move(WareState ware, int date, int minute, int second)
         {
             long price = ware.Price + random.Next(-2, 3) * (long)ware.Info.Step;
             ware.Price = (uint)Math.Min(Math.Max(price, ware.DownLimit), ware.UpLimit);
@@ -127,7 +128,7 @@ namespace StubServers
             ware.Money += ware.Price * quantity;
             if (date == Program.Today)
             {
-                ware.Ticks.Add(new QC_WARE_TICK_ANSW.WareTick { m_nDate = (uint)date, m_nTime = (uint)Program.NowTime, m_nLastPrice = ware.Price, m_nQuantity = (uint)quantity, m_nCount = 1, m_cReserve = new char[4] });
+                ware.Ticks.Add(new QC_WARE_TICK_ANSW.WareTick { m_nDate = (uint)date, m_nTime = (uint)(minute / 60 * 10000 + minute % 60 * 100 + second), m_nLastPrice = ware.Price, m_nQuantity = (uint)quantity, m_nCount = 1, m_cReserve = new char[4] });
             }
             Bar bar = ware.Bars.Count > 0 ? ware.Bars[ware.Bars.Count - 1] : null;
             if (bar == null || bar.Date != date || bar.Minute != minute)

@@ -72,6 +72,10 @@ namespace StubServers
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             Data = JsonMapper.ToObject<StubData>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StubData.json")));
+            // The trading day opens at the start, rounded down to the half hour the client's time-share labels step by,
+            // early enough to close by midnight and not before 00:30 (a start time of 0 ends the client's section list)
+            int open = Math.Max(30, Math.Min((DateTime.Now.Hour * 60 + DateTime.Now.Minute) / 30 * 30, 24 * 60 - Data.Sections.Max(s => s.StartTime + s.SectMin)));
+            Data.Sections.ForEach(s => s.StartTime += open);
             if (args.Length >= 3 && args[0] == "--update")
             {
                 HttpStub.UpdateVersion = args[1];

@@ -105,7 +105,9 @@ namespace StubServers
         /// </summary>
         public static void PushQuotes()
         {
-            foreach (Conn conn in conns)
+            // Only to connections that have subscribed wares, as the client does once its main window is up: the time
+            // handler needs that window, and a push it fails on holds up the market and ware answers behind it
+            foreach (Conn conn in conns.Where(c => c.Wares.Count > 0))
             {
                 foreach (string id in conn.Wares)
                 {

@@ -269,7 +269,7 @@ namespace StubServers
             long price = req.m_nPrice > 0 ? req.m_nPrice : ware == null ? 0 : ware.Offer;
             if (ware != null && price > 0)
             {
-                long quantity = (user.Money - user.Frozen) * 10000 / (price * (10000 + ware.Info.Brokerage));
+                long quantity = (user.Money - user.Frozen) * 100000 / (price * (100000 + ware.Info.Brokerage));
                 answ.m_nBuyQuantity = quantity - quantity % ware.Info.MinOrderUnit;
             }
             return answ;
