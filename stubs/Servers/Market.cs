@@ -69,6 +69,7 @@ namespace StubServers
                 }
             }
             days.Add(Program.Today);
+            DateTime start = DateTime.Now;
             foreach (WareInfo info in Program.Data.Wares)
             {
                 WareState ware = new WareState { Info = info, Price = info.Price };
@@ -77,7 +78,7 @@ namespace StubServers
                     ware.PrePrice = ware.Open = ware.High = ware.Low = ware.Price;
                     ware.Volume = ware.Money = 0;
                     // Today up to the start's minute, from which Step goes on
-                    for (int minute = 0; minute < (date == Program.Today ? DateTime.Now.Hour * 60 + DateTime.Now.Minute : 24 * 60); minute++)
+                    for (int minute = 0; minute < (date == Program.Today ? start.Hour * 60 + start.Minute : 24 * 60); minute++)
                     {
                         for (int step = 0; step < 4 && InSection(minute); step++)
                         {
