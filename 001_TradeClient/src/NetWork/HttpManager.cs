@@ -274,19 +274,21 @@ namespace TradeClient.NetWork
         {
             // OnSuccess handlers run on the UI thread through a blocking Dispatcher.Invoke, so
             // this callback thread waits until they finish.
-            if (px != null)
+            OnSuccessEventHandle success = px;
+            OnSuccessEventHandleWithSender successWithSender = pz;
+            if (success != null)
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                     new Action(() =>
                     {
-                        px(result, temp);
+                        success(result, temp);
                     }));
        
             }
             // OnSuccessWithSender is raised on the callback thread, not the UI thread, so its
             // handlers must marshal UI work themselves.
-            if (pz != null) {
-                pz(result, this);
+            if (successWithSender != null) {
+                successWithSender(result, this);
             }
         }
 
@@ -397,6 +399,11 @@ namespace TradeClient.NetWork
                     this.Failed(werror.Message);
                 }
             }
+            catch (Exception e)
+            {
+                System.Diagnostics.Debug.WriteLine(e.Message);
+                this.Failed(e.Message);
+            }
             finally 
             {
                 if (response != null)
@@ -429,7 +436,19 @@ namespace TradeClient.NetWork
             }
             catch (Exception e)
             {
-                this.Failed(e.Message);
+                System.Net.WebException werror = e as System.Net.WebException;
+                if (werror != null && werror.Status == WebExceptionStatus.RequestCanceled)
+                {
+                    OnCanceledEventHandle canceled = pu;
+                    if (canceled != null)
+                    {
+                        canceled(Const.NET_CANCELED);
+                    }
+                }
+                else
+                {
+                    this.Failed(e.Message);
+                }
             }
         }
         
