@@ -191,25 +191,41 @@ namespace TradeClient.NetWork
 
 
         /// <summary>
-        /// These only drop the references and detach the socket field. They do not call
-        /// ShutDownSocket, unlike TSShutDown and QSShutDown.
+        /// These drop the references, unhook the socket events and shut the socket down before
+        /// detaching the socket field.
         /// </summary>
         public static void SetIPRequestManagerNull()
         {
-            if (_sharedQuotRequestManager != null)
-                _sharedQuotRequestManager.socketManager = null;
+            if (_sharedQuotRequestManager != null && _sharedQuotRequestManager.socketManager != null)
+                _sharedQuotRequestManager.ReleaseSocket();
             _sharedQuotRequestManager = null;
 
-            if (_sharedTraderRequestManager != null)
-                _sharedTraderRequestManager.socketManager = null;
+            if (_sharedTraderRequestManager != null && _sharedTraderRequestManager.socketManager != null)
+                _sharedTraderRequestManager.ReleaseSocket();
             _sharedTraderRequestManager = null;
         }
 
         public static void SetMiniIPRequestManagerNull()
         {
-            if (_sharedMiniQuotRequestManager != null)
-                _sharedMiniQuotRequestManager.socketManager = null;
+            if (_sharedMiniQuotRequestManager != null && _sharedMiniQuotRequestManager.socketManager != null)
+                _sharedMiniQuotRequestManager.ReleaseSocket();
             _sharedMiniQuotRequestManager = null;
+        }
+
+        private void ReleaseSocket()
+        {
+            socketManager.socketDataArrival -= socketDataArrivalHandler;
+            socketManager.socketDisconnected -= socketDisconnectedHandler;
+            socketManager.socketConnected -= socketConnected;
+            try
+            {
+                socketManager.ShutDownSocket();
+            }
+            catch (Exception e)
+            {
+                CCLog.Warn("断开连接时错误" + e.ToString());
+            }
+            socketManager = null;
         }
 
         /// <summary>
@@ -305,8 +321,8 @@ namespace TradeClient.NetWork
             HEAD head;
             head.m_nFlag = GlobalSetting.IPRUID;
             head.m_nType = (byte)IPRConsts.Packet.PTYPE_IDLE;
-            // The length field here uses the TC_IDLE size, while only a HEAD is serialized.
-            head.m_nLen = (ushort)Marshal.SizeOf(typeof(TC_IDLE));
+            // The idle packet is a bare HEAD, so the length field is the HEAD size.
+            head.m_nLen = (ushort)Marshal.SizeOf(typeof(HEAD));
             byte[] data = IPRUtil.StructToBytes(head);
 
             _SynSend(data);

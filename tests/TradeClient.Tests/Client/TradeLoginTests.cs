@@ -25,5 +25,17 @@ namespace TradeClient.Tests
                 Assert.Equal(INBAES.EncryptWithString(md5), req.m_cPassword);
             });
         }
+
+        [Fact]
+        public void DroppingTheManagersBeforeALoginClosesTheOldConnection()
+        {
+            // As the login window does before each trade login
+            LoopbackTradeServer.Run(manager => manager.TradeLogin("trader01", "secret", 1), server =>
+            {
+                LoopbackTradeServer.Receive<TC_LOGIN_REQ>(server);
+                IPRRequstManager.SetIPRequestManagerNull();
+                Assert.Equal(0, server.Receive(new byte[1]));
+            });
+        }
     }
 }
