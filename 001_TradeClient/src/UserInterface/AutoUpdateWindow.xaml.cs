@@ -100,8 +100,12 @@ namespace TradeClient.UserInterface
 
             ThreadPool.QueueUserWorkItem((obj) =>
             {
-                Stream Getstream = respone.GetResponseStream();
-                Stream Writestream = new FileStream(this.zipFilepath, FileMode.Create);
+                Stream Getstream = null;
+                Stream Writestream = null;
+                try
+                {
+                Getstream = respone.GetResponseStream();
+                Writestream = new FileStream(this.zipFilepath, FileMode.Create);
 
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
@@ -141,6 +145,15 @@ namespace TradeClient.UserInterface
                     }
                 });
                 doZipTask.Start();
+                }
+                catch (Exception exc)
+                {
+                    if (Writestream != null) Writestream.Close();
+                    if (Getstream != null) Getstream.Close();
+                    MessageBox.Show("Error =>>" + exc.Message);
+                    this.CleanUp();
+                    Environment.Exit(1);
+                }
 
             }, null);
         }
@@ -173,7 +186,7 @@ namespace TradeClient.UserInterface
 
                         String directoryName = Path.Combine(this.tempDirectory, Path.GetDirectoryName(theEntry.Name));
                         String entryFileName = Path.GetFileName(theEntry.Name);
-                        String fileName = Path.Combine(this.tempDirectory, entryFileName);
+                        String fileName = Path.Combine(directoryName, entryFileName);
                         // create directory
                         if (directoryName.Length > 0 && !Directory.Exists(directoryName))
                         {
@@ -221,8 +234,10 @@ namespace TradeClient.UserInterface
                 int cfplCount = this.filePathList.Count();
                 for (int i = 0; i < cfplCount; i++)
                 {
+                    String relPath = this.filePathList[i].Substring(this.tempDirectory.Length);
                     copyText += String.Format(
-                        "xcopy /y/v \"{0}\" \"{1}\" \r\n                        ", this.filePathList[i], Environment.CurrentDirectory
+                        "xcopy /y/v \"{0}\" \"{1}\" \r\n                        ", this.filePathList[i],
+                        AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\') + relPath.Substring(0, relPath.Length - Path.GetFileName(relPath).Length)
                         );
                     delText += String.Format("del /f/q \"{0}\" \r\n                        ", this.filePathList[i]);
                 }
@@ -250,6 +265,7 @@ namespace TradeClient.UserInterface
             }
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(batFilepath)
             {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
                 WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
             });//隐藏调用执行批处理文件
             Environment.Exit(0);
