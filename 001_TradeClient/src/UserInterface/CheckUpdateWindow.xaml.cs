@@ -114,6 +114,7 @@ namespace TradeClient.UserInterface {
 						if (companyId != IPRConfig.CURRENT_UPDATE_FIRMER_ID)
 						{
 							MessageBox.Show("当前会员ID与更新会员ID不一致，更新失败");
+							_isCheckUpdateFinish = true;
 						}
 						else
 							UpdateMainAppExeIfNeeded(localVersion, otaVersion,updateUrl);
@@ -132,9 +133,7 @@ namespace TradeClient.UserInterface {
 		/// </summary>
 		private void UpdateMainAppExeIfNeeded(string localVersion,string otaVersion,string updateUrl) {
 		    AppDataCenter.SharedInstance.CheckUpdateWindow = null;
-			var tempLocal = localVersion.Replace (".", "");
-			var tempServer = otaVersion.Replace (".", "");
-		    bool isneedUpdate = long.Parse(tempLocal) < long.Parse(tempServer);
+		    bool isneedUpdate = IPRUtil.IsNewerVersion(localVersion, otaVersion);
 			if (isneedUpdate) {
 			    string notice = "系统检测到有新版本:" + otaVersion + ",如果立即更新则会首先退出所有已打开的该客户端,然后执行更新,确定立即更新?";
 			    if (IPRUtil.IsConfirm (notice, "更新提示")) {

@@ -375,6 +375,23 @@ namespace TradeClient.Utils
             return GetCurrentVersion();
         }
 
+        /// <summary>
+        /// 逐段比较版本号，如 1.0.10.0 → 1.1.0.0 为新版本
+        /// </summary>
+        public static bool IsNewerVersion(string localVersion, string otaVersion)
+        {
+            string[] localParts = localVersion.Split('.');
+            string[] otaParts = otaVersion.Split('.');
+            for (int i = 0; i < Math.Max(localParts.Length, otaParts.Length); i++)
+            {
+                long localPart = i < localParts.Length ? long.Parse(localParts[i]) : 0;
+                long otaPart = i < otaParts.Length ? long.Parse(otaParts[i]) : 0;
+                if (localPart != otaPart)
+                    return localPart < otaPart;
+            }
+            return false;
+        }
+
         public static bool HasWritePermissionOnDir(string dir)
         {
             try

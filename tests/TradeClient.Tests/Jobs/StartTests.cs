@@ -30,6 +30,15 @@ namespace TradeClient.Tests
         }
 
         [Fact]
+        public void UpdateIsOfferedWhenTheServerVersionIsNewerPartByPart()
+        {
+            // As the splash and the login window compare: joined digits would rank 1.0.10.0 (10100) above 1.1.0.0 (1100)
+            Assert.True(IPRUtil.IsNewerVersion("1.0.10.0", "1.1.0.0"));
+            Assert.False(IPRUtil.IsNewerVersion("1.1.0.0", "1.0.10.0"));
+            Assert.False(IPRUtil.IsNewerVersion("1.1.0.0", "1.1.0.0"));
+        }
+
+        [Fact]
         public void RememberedUserAndLongPasswordComeBackFromTheIni()
         {
             // Written as IPRLoginWindow.ShowMainWindow0 writes them, read as InitUserInfo reads them; the
