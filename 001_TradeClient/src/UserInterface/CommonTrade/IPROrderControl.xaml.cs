@@ -343,7 +343,7 @@ namespace TradeClient.UserInterface.CommonTrade
                         market_sale_available_buy_num.Text = warenew == null ? "0" : warenew.M_nSaleQuantity;
                         break;
                     case DoOrderType.PreOrder:
-                        decimal preOrderPrice = entrust_buy_warePrice.Value;
+                        decimal preOrderPrice = preorder_buy_warePrice.Value;
                         decimal preOrderNum = preOrderPrice == 0 ? 0 : (balance / preOrderPrice);
                         preorder_buy_available_buy_num.Text = ((long)preOrderNum).ToString();
                         preorder_sale_available_buy_num.Text = warenew == null ? "0" : warenew.M_nSaleQuantity;
@@ -462,7 +462,7 @@ namespace TradeClient.UserInterface.CommonTrade
             decimal price = entrust_buy_warePrice.Value;
             entrust_buy_available_buy_num.Text = ((long)(price == 0 ? 0 : (balance / price))).ToString();
             market_buy_available_buy_num.Text = ware == null ? "0" : (ware.M_nOfferPrice1_Double / 1000) == 0 ? "0" : (long)(((double)balance) / (ware.M_nOfferPrice1_Double / 1000)) + "";
-            preorder_buy_available_buy_num.Text = (long)(price == 0 ? 0 : (balance / price)) + "";
+            preorder_buy_available_buy_num.Text = (long)(preorder_buy_warePrice.Value == 0 ? 0 : (balance / preorder_buy_warePrice.Value)) + "";
             // A null sale quantity shows "0", the same as when there is no ware.
             entrust_sale_available_sale_num.Text = ware == null ? "0" : ware.M_nSaleQuantity == null ? "0" : "" + ware.M_nSaleQuantity;// 显示还是使用ware.M_nSaleQuantity
             market_sale_available_buy_num.Text = ware == null ? "0" : ware.M_nSaleQuantity == null ? "0" : "" + ware.M_nSaleQuantity;
