@@ -315,7 +315,7 @@ namespace TradeClient.UserInterface
         {
 
             DataCenter.AppDataCenter.SharedInstance.CheckUpdateWindow = null;
-            bool IsVersion = bool.Parse((long.Parse(localVersion.Replace(".", "")) < long.Parse(otaVersion.Replace(".", ""))) + "");
+            bool IsVersion = IPRUtil.IsNewerVersion(localVersion, otaVersion);
             if (IsVersion)
             {
                 string content = "系统检测到有新版本:" + otaVersion + ",如果立即更新则会首先退出所有已打开的该客户端,然后执行更新,确定立即更新?";
