@@ -376,7 +376,7 @@ namespace TradeClient.UserInterface.SelectFunction
                     int TempPageCount = TotalCount % DefultSize > 0 ? TotalCount / DefultSize + 1 : (TotalCount / DefultSize);
                     totalCountLabel.Content = string.Format("{0}", TempPageCount);
 
-                    if (openOrdersList.Count > 0 && openOrdersList != null)
+                    if (openOrdersList != null)
                     {
                         AccountCollectView.ItemsSource = openOrdersList;
                         AccountCollectView.Items.Refresh();
