@@ -409,7 +409,9 @@ namespace TradeClient.Utils
             CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(key, IV), CryptoStreamMode.Read);
 
             byte[] plainTextArray = new byte[encryptedDataArray.Length];
-            cs.Read(plainTextArray, 0, plainTextArray.Length);
+            int total = 0, count;
+            while ((count = cs.Read(plainTextArray, total, plainTextArray.Length - total)) > 0) total += count;
+            Array.Resize(ref plainTextArray, total);
 
             return plainTextArray;
         }
