@@ -1041,16 +1041,13 @@ namespace BellaTix.INBKLine.Views
                 return true;
             }
 
-            // The perpendicular distance from the mouse to the first line. It is the gap between
-            // the two lines' x-intercepts times sin. Example: an intercept gap of 10 and sin 0.6
-            // gives 6 pixels.
+            // The signed perpendicular distance from the mouse to the first line. It is the mouse
+            // offset from the start point projected onto the line's normal. Example: a horizontal
+            // line and a mouse 6 pixels below it gives 6 pixels.
             double length = Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
-            double slope = Math.Abs((y2 - y1) / (x2 - x1));
-            double sin = Math.Abs((y2 - y1) / length);
-            double cos = Math.Abs((x2 - x1) / length);
-            double intercept1 = x1 - y1 / slope;
-            double intercept2 = mouseX - mouseY / slope;
-            double distance = Math.Abs((intercept1 - intercept2) * sin);
+            double sin = (y2 - y1) / length;
+            double cos = (x2 - x1) / length;
+            double distance = (mouseY - y1) * cos - (mouseX - x1) * sin;
 
             // Both ends of the first line are shifted by that distance along the normal, which
             // gives the second line.
@@ -1152,7 +1149,7 @@ namespace BellaTix.INBKLine.Views
                     {
                         m_max = (float)m_kData[i].Close;
                     }
-                    if ((float)m_kData[i].Close < m_min)
+                    if (m_min == 0f || (float)m_kData[i].Close < m_min)
                     {
                         m_min = (float)m_kData[i].Close;
                     }
@@ -1171,10 +1168,10 @@ namespace BellaTix.INBKLine.Views
             }
             m_max = 0;
             m_min = 0;
+            _maxTrendOffset = 0;
             for (int i = 0; i < PELVONORViewCtl.KlinesModels.Count; i++)
             {
-                // _maxTrendOffset is the largest distance of any close from the previous close. It
-                // is never reset, so it only grows across calls.
+                // _maxTrendOffset is the largest distance of any close from the previous close.
                 int iMinMax = Math.Abs(PELVONORViewCtl.PreClose - (int)m_kData[i].Close);
                 _maxTrendOffset = Math.Max(iMinMax, _maxTrendOffset);
                 if ((float)PELVONORViewCtl.KlinesModels[i].Close > 0f)
