@@ -111,10 +111,14 @@ namespace BellaTix
                 {
                     CommitDrawLineType();
                 }
-                else if (currentPoint.X - lastDragPoint.X < 0)
+                else if (currentPoint.X - dragStartPoint.X < 0)
                 {
                     // 进行拖动显示前一根，后一根
                     ShowStepCnt = Math.Abs((int)(dragStartPoint.X - currentPoint.X) / (int)ItemSpace);
+                    if (ShowStepCnt > 0)
+                    {
+                        dragStartPoint = currentPoint;
+                    }
                     ShowKLineStartIndex += ShowStepCnt;
                     ClampShowStartIndex();
                     Draw();
@@ -122,6 +126,10 @@ namespace BellaTix
                 else
                 {
                     ShowStepCnt = Math.Abs((int)(currentPoint.X - dragStartPoint.X) / (int)ItemSpace);
+                    if (ShowStepCnt > 0)
+                    {
+                        dragStartPoint = currentPoint;
+                    }
                     ShowKLineStartIndex -= ShowStepCnt;
                     ClampShowStartIndex();
                     // Reaching the first loaded candle asks for older data only once. The flag
