@@ -225,9 +225,8 @@ namespace BellaTix
         {
             if (klineGrid.m_iLineType == INBKLineConstant.KLineType.LineType_TREND_POLY)
                 return;
-            // Unlike the trend and cross tools, this sets only DrawLineType_ and leaves
-            // PELVONORGrid.DrawLineType_ as it was.
             DrawLineType_ = INBKLineConstant.DrawLineType.VerticalLine;
+            PELVONORGrid.DrawLineType_ = DrawLineType_;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -236,6 +235,7 @@ namespace BellaTix
             if (klineGrid.m_iLineType == INBKLineConstant.KLineType.LineType_TREND_POLY)
                 return;
             DrawLineType_ = INBKLineConstant.DrawLineType.HorizontalLine;
+            PELVONORGrid.DrawLineType_ = DrawLineType_;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
