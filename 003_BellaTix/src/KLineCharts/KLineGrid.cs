@@ -115,7 +115,7 @@ namespace KLineCharts
                 }
                 else
                 {
-                    g.FillRectangle(rhColor.clKLineEqualBrush, (int)x - nHalfWidth, nk + 2, 2 * nHalfWidth, m_rc.Y + m_rc.Height - nk);
+                    g.FillRectangle(rhColor.clKLineEqualBrush, (int)x - nHalfWidth, nk + 2, 2 * nHalfWidth + 1, m_rc.Y + m_rc.Height - nk);
                 }
                 x += m_pos.m_Ratio;
             }
