@@ -98,7 +98,7 @@ namespace KLineCharts2
             float lastRSV = RSV;
             K[NPeriod - 1] = D[NPeriod - 1] = J[NPeriod - 1] = RSV;
 
-            for (int c = 0; c < NPeriod; c++)
+            for (int c = 0; c < NPeriod - 1; c++)
             {
                 K[c] = 0f;
                 D[c] = 0f;
