@@ -114,17 +114,17 @@ namespace KLineRendering
                     fLong = (fClose - fLong) * fFactor[1] + fLong;
 
                 // DIF is 0 until both EMAs are seeded; nDay[1] here is the slow period.
-                fDif[i] = (i < nDay[0] - 1 || i < nDay[1]) ? 0f : fShort - fLong;
+                fDif[i] = (i < nDay[0] - 1 || i < nDay[1] - 1) ? 0f : fShort - fLong;
 
                 // DEA is seeded with the mean of the first nDay[2] DIF values after the slow EMA
                 // starts; earlier zeros are added too, so it keeps index order.
-                if (i < nDay[1] + nDay[2])
+                if (i < nDay[1] + nDay[2] - 1)
                 {
                     fSum[2] += fDif[i];
-                    fDea[i] = i == nDay[1] + nDay[2] - 1 ? fSum[2] / nDay[2] : 0f;
+                    fDea[i] = i == nDay[1] + nDay[2] - 2 ? fSum[2] / nDay[2] : 0f;
                 }
                 else
-                    fDea[i] = (float)((fDif[i] - fDea[i - 1]) * 0.2) + fDea[i - 1];
+                    fDea[i] = (float)((fDif[i] - fDea[i - 1]) * fFactor[2]) + fDea[i - 1];
 
                 fMacd[i] = fDif[i] - fDea[i];
             }
