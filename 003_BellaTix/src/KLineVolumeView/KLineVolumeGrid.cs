@@ -230,10 +230,10 @@ namespace KLineVolumeView
             m_max = 0f;
             m_min = 0f;
             vol = 0L;
+            m_maxVolume = 0L;
             for (int i = 0; i < PELVONORViewCtl.KlinesModels.Count; i++)
             {
                 vol = PELVONORViewCtl.KlinesModels[i].Volume;
-                // m_maxVolume is not reset here, so it only grows across draws.
                 m_maxVolume = Math.Max(vol, m_maxVolume);
                 if (PELVONORViewCtl.KlinesModels[i].Volume > m_max)
                     m_max = PELVONORViewCtl.KlinesModels[i].Volume;
