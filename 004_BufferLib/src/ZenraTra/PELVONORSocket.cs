@@ -25,8 +25,8 @@ namespace ZenraTra
             Status_None = 0,
             Status_Connectting = 1,
             Status_Connectted = 2,
-            Status_Reconnect = 2,
-            Status_Disconnectted = 2
+            Status_Reconnect = 3,
+            Status_Disconnectted = 4
         };
 
         #region ------------event defination
