@@ -10,7 +10,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using KLineVolumeView;
-using Ho3nvokBbMpeZJgeqk;
+using Charting.PsychologicalLine;
 using IndicatorCharts;
 using GridCharts;
 

@@ -6,7 +6,7 @@ using System.Collections;
 using BellaTix;
 using BellaTix.INBKLine.Views;
 
-namespace Ho3nvokBbMpeZJgeqk
+namespace Charting.PsychologicalLine
 {
     class ValueGrid : PELVONORGrid
     {
