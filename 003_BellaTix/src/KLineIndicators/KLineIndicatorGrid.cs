@@ -90,8 +90,8 @@ namespace KLineIndicators
 			{
 				INBKLineItemModel item = m_kData[i];
 				INBKLineItemModel prev = m_kData[i - 1];
-				// The casts to long drop any fractional part of the prices before the differences
-				// are taken.
+				// The prices are unsigned, so they are cast to long for the differences to go
+				// negative.
 				float highLow = Math.Abs((long)item.High - (long)item.Low);
 				float highClose = Math.Abs((long)item.High - (long)prev.Close);
 				float lowClose = Math.Abs((long)item.Low - (long)prev.Close);
