@@ -310,7 +310,7 @@ namespace TradeClient.Controllers
             jsonData["Traderid"] = AppDataCenter.SharedInstance.TraderId;
             string str = jsonData.ToJson();
             byte[] body = Encoding.UTF8.GetBytes(str);
-            var b1 = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 165, "TC");
+            var b1 = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, IPR_HTTP_USERINFO, "TC");
             HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(b1));
             HttpManager.getHttpManager().OnSuccess += succHander;
             HttpManager.getHttpManager().OnFailed += failHander;
@@ -423,7 +423,7 @@ namespace TradeClient.Controllers
             jsonData["Choosed"] = true;
             string str = jsonData.ToJson();
             byte[] body = Encoding.UTF8.GetBytes(str);
-            var b1 = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 176, "");
+            var b1 = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, IPRHttpStruct.REQUESTPACKAGE_SYSTEM_MESSAGE, "");
             HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(b1));
             HttpManager.getHttpManager().OnSuccess += succHander;
             HttpManager.getHttpManager().OnFailed += failHander;

@@ -125,7 +125,7 @@ namespace TradeClient.UserInterface {
 			{
 				{ "version", localVersion },
 				{ "currentFirmId", (long)IPRConfig.CURRENT_UPDATE_FIRMER_ID }
-			}, 90);
+			}, IPRHttpStruct.REQUESTPACKAGE_VERSION);
 		}
 
 		/// <summary>
@@ -490,7 +490,7 @@ namespace TradeClient.UserInterface {
                     }
                 }
             };
-            serviceControl.AllHttpRequest(null, 223);
+            serviceControl.AllHttpRequest(null, IPRHttpStruct.HTTP_REQUESTPACKAGE_SERVERS);
 		}
 
         private void SortTSServiceList()

@@ -210,7 +210,7 @@ namespace TradeClient.UserInterface
             Dictionary<string, object> para = new Dictionary<string, object>();
             para.Add("username", _username);
             para.Add("password", _password);
-            service.AllHttpRequest(para, 2);
+            service.AllHttpRequest(para, IPRHttpStruct.REQUEST_LOGIN);
 
         }
 
@@ -309,7 +309,7 @@ namespace TradeClient.UserInterface
                 {"version",localVersion},
                 {"currentFirmId",IPRConfig.CURRENT_UPDATE_FIRMER_ID}
             };
-            service.AllHttpRequest(dic, 90);
+            service.AllHttpRequest(dic, IPRHttpStruct.REQUESTPACKAGE_VERSION);
         }
         private void UpdateMainAppExeIfNeeded(string localVersion, string otaVersion, string updateUrl)
         {

@@ -295,7 +295,7 @@ namespace TradeClient.UserInterface
 			byte[] jsonBytes = regModel.ToJsonBytes(user);
 
             PELVONORLog.Info("Json字节数：" + jsonBytes.Length);
-            byte type = 0x1A;
+            byte type = IPRCommunication.IPR_HTTP_REQUESTPACKAGE_CUSTOM_ADD;
             byte[] bodyData = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(jsonBytes,type, "");
             HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.UTF8.GetString(bodyData));
             // Both success and failure show the result screen, because the account details already

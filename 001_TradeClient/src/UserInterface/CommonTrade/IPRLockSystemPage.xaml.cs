@@ -97,8 +97,7 @@ namespace TradeClient.UserInterface.CommonTrade
                 Dictionary<String, Object> param = new Dictionary<String, Object>();
                 param.Add("username", _account);
                 param.Add("password", _password);
-                // The 2 is passed through to AllHttpRequest as it stands.
-                dbService.AllHttpRequest(param, 2);
+                dbService.AllHttpRequest(param, NetWork.IPRHttpStruct.REQUEST_LOGIN);
             }
         }
 

@@ -291,12 +291,12 @@ namespace TradeClient.UserInterface.InOutManager
             if (IPRUtil.IsJsonStringSuccess(jsonString))
             {
                 JsonData jd = JsonMapper.ToObject(jsonString);
-                if (headHttp.Type == 137)
+                if (headHttp.Type == IPRCommunication.BULL_INOUTMONEY_APPLY)
                 {
                     if (jsonString.Contains("SuccMsg"))
                         IPRApp.SharedInstance.ShowAlert(String.Format("{0}", jd["SuccMsg"]));
                 }
-                else if (headHttp.Type == 145)
+                else if (headHttp.Type == IPRCommunication.REQUESTPACKAGE_INOUTMONEY_HISTORY)
                 {
                     IList ls = (IList)jd["InoutHistory"];
                     dataSourceDataList.Clear();
@@ -331,7 +331,7 @@ namespace TradeClient.UserInterface.InOutManager
                         HistoryInOutDataGrid.ItemsSource = dataSourceDataList;
 
                 }
-                else if (headHttp.Type == 132)
+                else if (headHttp.Type == IPRCommunication.REQUESTPACKAGE_SIGN_LOOK_BY_ID)
                 {
                     JsonData data = JsonMapper.ToObject(jsonString);
                     signAccount.Sign_type = (int)data["Sign_type"];
@@ -556,7 +556,7 @@ namespace TradeClient.UserInterface.InOutManager
                                     string data = jd.ToJson();
 
                                     byte[] send = System.Text.Encoding.UTF8.GetBytes(data);
-                                    byte[] bodyByte = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(send, 137, "TC");
+                                    byte[] bodyByte = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(send, IPRCommunication.BULL_INOUTMONEY_APPLY, "TC");
                                     string url = IPRConfig.IN_MONEY_URL;
 
                                     IPRMainWindow.SharedInstance.busyCtrl.IsBusy = true;
@@ -687,7 +687,7 @@ namespace TradeClient.UserInterface.InOutManager
                                         string data = jd.ToJson();
 
                                         byte[] send = System.Text.Encoding.UTF8.GetBytes(data);
-                                        byte[] bodyByte = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(send, 137, "TC");
+                                        byte[] bodyByte = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(send, IPRCommunication.BULL_INOUTMONEY_APPLY, "TC");
                                         IPRUtil.RequestWaitLoading(busyCtrl,"正在交易...");
                                         HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_OUT_MONEY_URL, System.Text.Encoding.Default.GetString(bodyByte));
                                         HttpManager.getHttpManager().OnSuccess += (ioRetMsg, ioDataBytes) =>

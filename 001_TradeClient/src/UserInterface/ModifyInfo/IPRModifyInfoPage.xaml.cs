@@ -102,7 +102,7 @@ namespace TradeClient.UserInterface.ModifyInfo
                 JsonData jsonData = new JsonData();
                 jsonData["Traderid"] = AppDataCenter.SharedInstance.TraderId;
                 var body = Encoding.UTF8.GetBytes(jsonData.ToJson());
-                var b = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 165, "TC");
+                var b = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, IPRCommunication.IPR_HTTP_USERINFO, "TC");
 
                 HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.Default.GetString(b));
                 HttpManager.getHttpManager().OnSuccess += (result, temp) =>
@@ -326,7 +326,7 @@ namespace TradeClient.UserInterface.ModifyInfo
                         requestDic.Add("pwd", newFunPassword);
                         requestDic.Add("Optype", 1);
                     }
-                    mDSC.AllHttpRequest(requestDic, 32);
+                    mDSC.AllHttpRequest(requestDic, IPRHttpStruct.REQUESTPACKAGE_CUSTOM_RESET_PASSWD);
                 }
             }
         }
@@ -394,7 +394,7 @@ namespace TradeClient.UserInterface.ModifyInfo
 
                     byte[] body = Encoding.UTF8.GetBytes(jsonString);
                     // Request type 27 with the "TC" prefix.
-                    var b = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, 27, "TC");
+                    var b = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(body, IPRCommunication.IPR_HTTP_REQUESTPACKAGE_CUSTOM_UPDATE, "TC");
 
                     HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, Encoding.Default.GetString(b));
                     HttpManager.getHttpManager().OnSuccess += (result, temp) =>

@@ -294,7 +294,7 @@ namespace TradeClient.UserInterface.SelectFunction
 
             string strJson = String.ToJson();
             byte[] ssData = System.Text.Encoding.UTF8.GetBytes(strJson);
-            byte[] buffer = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(ssData, 43, "TC");
+            byte[] buffer = IPRUtil.BuildBodyAndAddPrefixWithDataAndType(ssData, TradeClient.NetWork.IPRCommunication.IPR_HTTP_REQUESTPACKAGE_CONTRACT, "TC");
 
             TradeClient.NetWork.HttpManager.getHttpManager().startHttpRequest(IPRConfig.HTTP_SERVER_URL, System.Text.Encoding.Default.GetString(buffer));
             // Removing and then adding keeps exactly one subscription of this handler, however

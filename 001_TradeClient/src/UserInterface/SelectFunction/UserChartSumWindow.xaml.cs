@@ -168,7 +168,7 @@ namespace TradeClient.UserInterface.SelectFunction
                 }
             };
             control.AllHttpRequest(new Dictionary<string, object> { { "UserChart", chartCdt } },
-                                        214);
+                                        NetWork.IPRHttpStruct.REQUESTPACKAGE_TRADER_ALL_REPORT);
         }
 
         public void PrintPreviewDataGrid(Dictionary<string, DataGrid> dataGridDic, string titleName, string beginTime, string endTime)
