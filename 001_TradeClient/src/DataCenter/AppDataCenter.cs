@@ -219,8 +219,8 @@ namespace TradeClient.DataCenter
                 byte[] b = new byte[size];
                 Array.ConstrainedCopy(data, offset + (i * size), b, 0, size);
 
-                byte[] wareId = new byte[12];
-                Array.ConstrainedCopy(b, offset2, wareId, 0, 12);
+                byte[] wareId = new byte[MAX_WARE_LEN];
+                Array.ConstrainedCopy(b, offset2, wareId, 0, MAX_WARE_LEN);
 
                 String sWareId = IPRUtil.StringFromByteArray(wareId);
 
@@ -264,8 +264,8 @@ namespace TradeClient.DataCenter
                 byte[] b = new byte[Maxsize];
                 Array.ConstrainedCopy(data, offset + (i * Maxsize), b, 0, Maxsize);
 
-                byte[] wareId = new byte[12];
-                Array.ConstrainedCopy(b, wareIdOffset, wareId, 0, 12);
+                byte[] wareId = new byte[MAX_WARE_LEN];
+                Array.ConstrainedCopy(b, wareIdOffset, wareId, 0, MAX_WARE_LEN);
 
                 var sWareId = IPRUtil.StringFromByteArray(wareId);
                 var wareInfo = GetWareByWareId(sWareId);

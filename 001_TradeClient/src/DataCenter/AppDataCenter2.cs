@@ -306,8 +306,8 @@ namespace TradeClient.DataCenter
                 Array.ConstrainedCopy(data, listDataStartPosition + c * unitSize, wareQuotBytes, 0, unitSize);
                 // The ware id is a 12-byte field at offset 8 of each record. It is read from the
                 // raw bytes to key the dictionary.
-                byte[] arr_m_cWare = new byte[12];
-                Array.ConstrainedCopy(wareQuotBytes, ware_offset, arr_m_cWare, 0, 12);
+                byte[] arr_m_cWare = new byte[MAX_WARE_LEN];
+                Array.ConstrainedCopy(wareQuotBytes, ware_offset, arr_m_cWare, 0, MAX_WARE_LEN);
                 string wareId = IPRUtil.StringFromByteArray(arr_m_cWare);
 
                 //取得商品的一些基本信息
@@ -355,8 +355,8 @@ namespace TradeClient.DataCenter
                 // records than the bytes hold, ConstrainedCopy throws and the loop stops partway,
                 // and wares earlier in the packet stay updated.
                 Array.ConstrainedCopy(data, listDataStartPosition + c * maxUnitSize, wareQuotBytes, 0, maxUnitSize);
-                byte[] arr_m_cWare = new byte[12];
-                Array.ConstrainedCopy(wareQuotBytes, ware_offset, arr_m_cWare, 0, 12);
+                byte[] arr_m_cWare = new byte[MAX_WARE_LEN];
+                Array.ConstrainedCopy(wareQuotBytes, ware_offset, arr_m_cWare, 0, MAX_WARE_LEN);
                 string wareId = IPRUtil.StringFromByteArray(arr_m_cWare);
                
                 //取得商品的一些基本信息

@@ -100,7 +100,7 @@ namespace TradeClient.NetWork
                 socketManager = new PELVONORSocket(serverURL, port);
                 // BULL_SOCKET_BUFFER_LEN is static, so this setting applies to every PELVONORSocket,
                 // not just this one.
-                PELVONORSocket.BULL_SOCKET_BUFFER_LEN = 1400;
+                PELVONORSocket.BULL_SOCKET_BUFFER_LEN = IPR_SOCKET_BUFFER_LEN;
                 // The idle packet is a bare HEAD with no body. Its length field is the HEAD size.
                 socketManager.HeartBeatBuff = GetHeartBeatBuff();
                 socketManager.socketDataArrival += socketDataArrivalHandler;
@@ -1441,7 +1441,7 @@ namespace TradeClient.NetWork
             // A single request asks for at most 1024 records, starting at offset 0.
             ctqReq.m_nOffset = 0;  //页数查询
             ctqReq.m_nCount = 1024;
-            ctqReq.m_cNickName = new Char[16];
+            ctqReq.m_cNickName = new Char[MAX_NICK_NAME_LEN];
 
             byte[] data = IPRUtil.StructToBytes(ctqReq);
             _SynSend(data);

@@ -819,7 +819,7 @@ namespace TradeClient.UserInterface.CommonTrade
             }
             prepareOrder.m_nTraderID = AppDataCenter.SharedInstance.TraderId;
             // The ware id is copied into a 12-character field.
-            prepareOrder.m_cWare = IPRUtil.CopyToCharArray(CurrentWare.M_cWare, 0, 12);
+            prepareOrder.m_cWare = IPRUtil.CopyToCharArray(CurrentWare.M_cWare, 0, MAX_WARE_LEN);
 
             prepareOrder.m_cOpenOrFlat = 'A';
             switch (_currentType)

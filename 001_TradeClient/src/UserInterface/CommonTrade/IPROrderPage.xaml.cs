@@ -112,7 +112,7 @@ namespace TradeClient.UserInterface.CommonTrade
             cancelOrder.m_nTraderID = AppDataCenter.SharedInstance.TraderId;
             cancelOrder.m_nDate = uint.Parse(order.M_nDate.Replace("-", ""));
             cancelOrder.m_nSerialNo = order.M_nSerialNo;
-            cancelOrder.m_cWare = IPRUtil.CopyToCharArray(order.M_cWareID, 0, 12);
+            cancelOrder.m_cWare = IPRUtil.CopyToCharArray(order.M_cWareID, 0, MAX_WARE_LEN);
             cancelOrder.m_cBuyOrSal = (char)TC_ORDER_REQ.ENUM_BUSINESS.ORDBT_CANCEL;
             CoreOrderControl.GetInstance.DoOrder(cancelOrder, false);
         }
@@ -165,7 +165,7 @@ namespace TradeClient.UserInterface.CommonTrade
             }
             XmlNode node = preOrderDoc.SelectNodes("orders/order")[PreOrderDataGrid.SelectedIndex];
             TC_ORDER_REQ order = new TC_ORDER_REQ();
-            order.m_cWare = IPRUtil.CopyToCharArray(node["wareid"].InnerText, 0, 12);
+            order.m_cWare = IPRUtil.CopyToCharArray(node["wareid"].InnerText, 0, MAX_WARE_LEN);
             order.m_nPrice = uint.Parse(node["price"].InnerText);
             order.m_cBuyOrSal = node["buyOrSal"].InnerText[0];
             order.m_nOrderType = short.Parse(node["orderType"].InnerText);

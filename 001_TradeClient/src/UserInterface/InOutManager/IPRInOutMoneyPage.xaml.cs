@@ -282,8 +282,8 @@ namespace TradeClient.UserInterface.InOutManager
         /// <param name="temp"></param>
         internal void DidFinishedRequest(String retMsg, byte[] temp)
         {
-            byte[] head = new byte[8];
-            Array.Copy(temp, head, 8);
+            byte[] head = new byte[HEADER_LENGTH];
+            Array.Copy(temp, head, HEADER_LENGTH);
             HEAD headHttp = (HEAD)IPRUtil.BytesToStruct(head, typeof(HEAD));
             temp = IPRUtil.Decompress(temp);
             String jsonString = IPRUtil.ParseBodyJsonString(temp);
