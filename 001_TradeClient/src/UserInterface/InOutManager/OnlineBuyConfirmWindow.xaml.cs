@@ -32,7 +32,7 @@ namespace TradeClient.UserInterface.InOutManager
             this.traderId.Content = AppDataCenter.SharedInstance.TraderId.ToString();
             this.orderWareId.Content = superWindow.info.Ware_id;
             this.orderWareName.Content = superWindow.info.Ware_name;
-            this.buyPrice.Content = IPRUtil.GetShowPriceString(superWindow.info.Issueprice.ToString(), 1000);
+            this.buyPrice.Content = IPRUtil.GetShowPriceString(superWindow.info.Issueprice.ToString(), IPRConfig.WARE_PRICE_HAND);
             // Reads the amount from the calling page at load time; empty or non-numeric text
             // throws here.
             this.orderNum.Content = Int32.Parse(this.superWindow.BuyNumText.Text.Trim());

@@ -79,7 +79,7 @@ namespace TradeClient.UserInterface.InOutManager
                 // previous ware's price.
                 info = ((CustomComboBoxItem)WareIdCombobox.SelectedItem).Value as OnlineBuyInitWare;
                 WareNameText.Text = info.Ware_name;
-                WarePriceText.Text = IPRUtil.GetShowPriceString(info.Issueprice.ToString(), 1000);
+                WarePriceText.Text = IPRUtil.GetShowPriceString(info.Issueprice.ToString(), IPRConfig.WARE_PRICE_HAND);
                 BuyNumText.Text = "";
                 BuyMoneyText.Text = "";
             };
