@@ -11,8 +11,8 @@ using ZenreRel;
 namespace TradeClient.Tests
 {
     /// <summary>
-    /// The start jobs beneath their windows: the version check the splash sends (J1) and the user the
-    /// login window remembers (J3)
+    /// The start jobs beneath their windows: the version check the splash sends and the user the
+    /// login window remembers
     /// </summary>
     public class StartTests
     {

@@ -11,7 +11,7 @@ namespace TradeClient.Tests
     [Collection("Server settings")]
     public class TradingTests
     {
-        // J13/J14: today's entrusts (second page of 50), deals, and cancelled orders reach the trade server
+        // Today's entrusts (second page of 50), deals, and cancelled orders reach the trade server
         [Fact]
         public void QueriesReachTheTradeServer()
         {
