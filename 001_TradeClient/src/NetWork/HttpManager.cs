@@ -514,7 +514,7 @@ namespace TradeClient.NetWork
                 {
                     // Reads at most 512 bytes per pass. For example, a length of 1300 takes 512,
                     // 512, then 276 bytes.
-                    if ((bytesRead = (int)dis.Read(buf, 0, (int)Math.Min(len, 512))) == 0)
+                    if ((bytesRead = dis.Read(buf, 0, (int)Math.Min(len, 512))) == 0)
                     {
                         break;
                     }
@@ -524,7 +524,7 @@ namespace TradeClient.NetWork
             }
             else
             {
-                while ((bytesRead = (int)dis.Read(buf, 0, 512)) != 0)
+                while ((bytesRead = dis.Read(buf, 0, 512)) != 0)
                 {
                     buffer.Write(buf, 0, bytesRead);
                 }

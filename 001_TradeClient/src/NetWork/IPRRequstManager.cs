@@ -426,7 +426,7 @@ namespace TradeClient.NetWork
             req.m_Head.m_nFlag = GlobalSetting.IPRUID;
             req.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_TC_LOGIN_REQ;
             req.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(TC_LOGIN_REQ));
-            req.m_nUser = IPRUtil.CopyToByteArray(userName, (int)IPRConsts.UserNameLen);
+            req.m_nUser = IPRUtil.CopyToByteArray(userName, IPRConsts.UserNameLen);
             // The trade password is sent as AES over a 16-character MD5 form of the password. The
             // quote logins below send the password bytes as given.
             req.m_cPassword = INBAES.EncryptWithString(EncryptUtils.ToMD5Encrypt16(userPasswd));//数据库中对应 密码 md5 32位  取中间16位
@@ -434,7 +434,7 @@ namespace TradeClient.NetWork
             req.m_bFlag = 0;
             // The reserve field is filled from spaces, padded or cut to SIZE_USER_RESERVE by
             // CopyToByteArray.
-            req.m_cReserve = IPRUtil.CopyToByteArray("        ", (int)IPRConsts.UserRevery.SIZE_USER_RESERVE);
+            req.m_cReserve = IPRUtil.CopyToByteArray("        ", IPRConsts.UserRevery.SIZE_USER_RESERVE);
 
             byte[] data = IPRUtil.StructToBytes(req);
             _SynSend(data);
@@ -459,11 +459,11 @@ namespace TradeClient.NetWork
             req.m_Head.m_nFlag = GlobalSetting.IPRUID;
             req.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_TC_LOGIN_REQ;
             req.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(TC_LOGIN_REQ));
-            req.m_nUser = IPRUtil.CopyToByteArray(userName, (int)IPRConsts.UserNameLen);
+            req.m_nUser = IPRUtil.CopyToByteArray(userName, IPRConsts.UserNameLen);
             req.m_cPassword = INBAES.EncryptWithString(EncryptUtils.ToMD5Encrypt16(userPasswd));
             req.m_nStype = IPRConsts.UserSType.SType_PC;
             req.m_bFlag = 0;
-            req.m_cReserve = IPRUtil.CopyToByteArray("        ",(int)IPRConsts.UserRevery.SIZE_USER_RESERVE);
+            req.m_cReserve = IPRUtil.CopyToByteArray("        ",IPRConsts.UserRevery.SIZE_USER_RESERVE);
 
             byte[] data = IPRUtil.StructToBytes(req);
             _SynSend(data);
@@ -500,10 +500,10 @@ namespace TradeClient.NetWork
             req.m_Head.m_nFlag = GlobalSetting.IPRUID;
             req.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_LOGIN_REQ;
             req.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(QC_LOGIN_REQ));
-            req.m_nUser = IPRUtil.CopyToByteArray(userName, (int)IPRConsts.UserNameLen);
-            req.m_cPassword = IPRUtil.CopyToByteArray(userPasswd, (int)IPRConsts.UserPwdMD5Len);
+            req.m_nUser = IPRUtil.CopyToByteArray(userName, IPRConsts.UserNameLen);
+            req.m_cPassword = IPRUtil.CopyToByteArray(userPasswd, IPRConsts.UserPwdMD5Len);
             req.m_nStype = IPRConsts.DataCtrlType.DCTYPE_HQ;
-            req.m_cReserve = IPRUtil.CopyToCharArray("    ", 0, (int)IPRConsts.UserRevery.SIZE_QC_RESERVE);
+            req.m_cReserve = IPRUtil.CopyToCharArray("    ", 0, IPRConsts.UserRevery.SIZE_QC_RESERVE);
 
             byte[] data = IPRUtil.StructToBytes(req);
             _SynSend(data);
@@ -690,7 +690,7 @@ namespace TradeClient.NetWork
             // The count is truncated to 16 bits, so more than 65535 IDs would send a wrong count.
             quoetReq.m_nCount = (UInt16)wares.Count();
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             // Each ID takes exactly WareIDLen chars, padded or cut by CopyToCharArray. Example: 3
             // wares with a length of 8 give a 24-char list.
             char[] warelist = new char[wares.Count() * iLen];
@@ -762,7 +762,7 @@ namespace TradeClient.NetWork
             trendReq.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(QC_WARE_TREND_REQ));
 
             // The ware ID is padded or cut to WareIDLen chars.
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             trendReq.m_cWare = IPRUtil.CopyToCharArray(ware, 0, iLen);
             trendReq.m_nPeriod = period;
             trendReq.m_nCount = count;
@@ -799,7 +799,7 @@ namespace TradeClient.NetWork
             trendReq.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_KLINE_HIST_REQ;
             trendReq.m_Head.m_nLen = (UInt16)Marshal.SizeOf(typeof(QC_WARE_TREND_REQ));
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             trendReq.m_cWare = IPRUtil.CopyToCharArray(ware, 0, iLen);
             trendReq.m_nPeriod = period;
             trendReq.m_nCount = count;
@@ -827,7 +827,7 @@ namespace TradeClient.NetWork
             tickReq.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_WARE_TICK_REQ;
             tickReq.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(QC_WARE_TICK_REQ));
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             tickReq.m_cWare = IPRUtil.CopyToCharArray(ware, 0, iLen);
             tickReq.m_nDirector = direct;
             tickReq.m_nCount = count;
@@ -860,10 +860,10 @@ namespace TradeClient.NetWork
             req.m_Head.m_nFlag = GlobalSetting.IPRUID;
             req.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_LOGIN_REQ;
             req.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(QC_LOGIN_REQ));
-            req.m_nUser = IPRUtil.CopyToByteArray(userName, (int)IPRConsts.UserNameLen);
-            req.m_cPassword = IPRUtil.CopyToByteArray(userPasswd, (int)IPRConsts.UserPwdMD5Len);
+            req.m_nUser = IPRUtil.CopyToByteArray(userName, IPRConsts.UserNameLen);
+            req.m_cPassword = IPRUtil.CopyToByteArray(userPasswd, IPRConsts.UserPwdMD5Len);
             req.m_nStype = IPRConsts.DataCtrlType.DCTYPE_HQ;
-            req.m_cReserve = IPRUtil.CopyToCharArray("    ", 0, (int)IPRConsts.UserRevery.SIZE_QC_RESERVE);
+            req.m_cReserve = IPRUtil.CopyToCharArray("    ", 0, IPRConsts.UserRevery.SIZE_QC_RESERVE);
 
             byte[] data = IPRUtil.StructToBytes(req);
             _SynSend(data);
@@ -1008,7 +1008,7 @@ namespace TradeClient.NetWork
             quoetReq.m_nWareType = (UInt16)wareType;
             quoetReq.m_nCount = (UInt16)wares.Count();
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             char[] warelist = new char[wares.Count() * iLen];
 
             for (int i = 0; i < wares.Count(); i++)
@@ -1080,7 +1080,7 @@ namespace TradeClient.NetWork
             trendReq.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_WARE_TREND_REQ;
             trendReq.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(QC_WARE_TREND_REQ));
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             trendReq.m_cWare = IPRUtil.CopyToCharArray(ware, 0, iLen);
             trendReq.m_nPeriod = period;
             trendReq.m_nCount = count;
@@ -1117,7 +1117,7 @@ namespace TradeClient.NetWork
             trendReq.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_KLINE_HIST_REQ;
             trendReq.m_Head.m_nLen = (UInt16)Marshal.SizeOf(typeof(QC_WARE_TREND_REQ));
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             trendReq.m_cWare = IPRUtil.CopyToCharArray(ware, 0, iLen);
             trendReq.m_nPeriod = period;
             trendReq.m_nCount = count;
@@ -1146,7 +1146,7 @@ namespace TradeClient.NetWork
             tickReq.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_QC_WARE_TICK_REQ;
             tickReq.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(QC_WARE_TICK_REQ));
 
-            int iLen = (int)IPRConsts.WareIDLen;
+            int iLen = IPRConsts.WareIDLen;
             tickReq.m_cWare = IPRUtil.CopyToCharArray(ware, 0, iLen);
             tickReq.m_nDirector = direct;
             tickReq.m_nCount = count;
@@ -1231,7 +1231,7 @@ namespace TradeClient.NetWork
             ctqReq.m_nRes = 0;
 
             ctqReq.m_nOffset = (UInt32)nOffset;
-            ctqReq.m_nCount = (UInt32)pageSize;
+            ctqReq.m_nCount = pageSize;
 
             byte[] data = IPRUtil.StructToBytes(ctqReq);
             _SynSend(data);
@@ -1335,7 +1335,7 @@ namespace TradeClient.NetWork
             ctqReq.m_nRes = 0;
 
             ctqReq.m_nOffset = (UInt32)nOffset;
-            ctqReq.m_nCount = (UInt32)pageSize;
+            ctqReq.m_nCount = pageSize;
 
             byte[] data = IPRUtil.StructToBytes(ctqReq);
             _SynSend(data);
@@ -1582,7 +1582,7 @@ namespace TradeClient.NetWork
             req.m_Head.m_nLen = (ushort)Marshal.SizeOf(typeof(TC_CANCEL_ORDER_REQ));
 
             req.m_nTraderID = traderid;
-            req.m_nType = (Int32)cancelType;
+            req.m_nType = cancelType;
 
             byte[] data = IPRUtil.StructToBytes(req);
             _SynSend(data);
@@ -1608,7 +1608,7 @@ namespace TradeClient.NetWork
             req.m_Head.m_nType = (byte)IPRConsts.Packet.PTYPE_TC_TRADER_WARE_QUANTITY_QUERY_REQ;
             req.m_Head.m_nLen = (UInt16)Marshal.SizeOf(typeof(TC_TRADER_WARE_QUANTITY_QUERY_REQ));
 
-            req.m_cWare = IPRUtil.CopyToCharArray(wareId, 0, (int)IPRConsts.WareIDLen);
+            req.m_cWare = IPRUtil.CopyToCharArray(wareId, 0, IPRConsts.WareIDLen);
             req.m_nTraderID = AppDataCenter.SharedInstance.TraderId;
             req.m_nOldTraderID = 0;
             req.m_nPrice = price;

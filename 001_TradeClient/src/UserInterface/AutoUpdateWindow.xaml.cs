@@ -110,7 +110,7 @@ namespace TradeClient.UserInterface
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
 
-                int osize = Getstream.Read(by, 0, (int)by.Length);
+                int osize = Getstream.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
                     Writestream.Write(by, 0, osize);
@@ -118,7 +118,7 @@ namespace TradeClient.UserInterface
 
                     this.pgbUpdate.Dispatcher.Invoke(new Action<double>(this.SetProgressBar), totalDownloadedByte);
 
-                    osize = Getstream.Read(by, 0, (int)by.Length);
+                    osize = Getstream.Read(by, 0, by.Length);
                 }
 
                 Getstream.Close();

@@ -298,7 +298,7 @@ namespace TradeClient.UserInterface.InOutManager
                 }
                 else if (headHttp.Type == IPRCommunication.REQUESTPACKAGE_INOUTMONEY_HISTORY)
                 {
-                    IList ls = (IList)jd["InoutHistory"];
+                    IList ls = jd["InoutHistory"];
                     dataSourceDataList.Clear();
                     for (int i = 0; i < ls.Count; i++)
                     {
@@ -319,7 +319,7 @@ namespace TradeClient.UserInterface.InOutManager
                         dataSourceDataList.Add(model);
 
                     }
-                    IDictionary pageLs = (IDictionary)jd["Page"];
+                    IDictionary pageLs = jd["Page"];
                     pageIndexLabel.Content = String.Format("{0}", pageLs["PageIndex"]);
                     int TotalCount = int.Parse(String.Format("{0}", pageLs["TotalCount"]));
                     int PageShow = TotalCount % DefultSize > 0 ? TotalCount / DefultSize + 1 : TotalCount / DefultSize;
@@ -696,7 +696,7 @@ namespace TradeClient.UserInterface.InOutManager
                                             String jsonString = IPRUtil.ParseBodyJsonString(IPRUtil.Decompress(ioDataBytes));
                                             if (IPRUtil.IsJsonStringSuccess(jsonString))
                                             {
-                                                JsonData result = (JsonData)JsonMapper.ToObject(jsonString);
+                                                JsonData result = JsonMapper.ToObject(jsonString);
                                                 if (jsonString.Contains("SuccMsg"))
                                                     IPRApp.SharedInstance.ShowAlert(String.Format("{0}", result["SuccMsg"]));
                                                 CoreMoneyControl.GetInstance.SelectMoneyByTraderId(AppDataCenter.SharedInstance.TraderId, null);

@@ -327,7 +327,7 @@ namespace TradeClient.UserInterface.SelectFunction
                 }
                 else
                 {
-                    IList openOrderList = (IList)check["OpenOrders"];
+                    IList openOrderList = check["OpenOrders"];
 
                     int count = openOrderList.Count;
                     // A field that fails to parse ends the loop. Rows added before it stay, later
@@ -367,7 +367,7 @@ namespace TradeClient.UserInterface.SelectFunction
                     }
                     catch { }
                     //分页
-                    IDictionary page1 = (IDictionary)check["Page"];
+                    IDictionary page1 = check["Page"];
                     // more_Click reads this label as the current page number.
                     pageIndexLabel.Content = string.Format("{0}", page1["PageIndex"]);
                     int TotalCount = int.Parse(string.Format("{0}", page1["TotalCount"]));
