@@ -125,7 +125,7 @@ namespace BellaTix
             }
             for (gridIndex = 0; gridIndex < ContentGrid.RowDefinitions.Count; gridIndex++)
             {
-                grid = (RowDefinition)ContentGrid.RowDefinitions[gridIndex];
+                grid = ContentGrid.RowDefinitions[gridIndex];
                 // Rows are matched by the same substring rule as the children, so a pane's row
                 // definition is found by its name and not by its position.
                 if (grid.Name.Contains(name))

@@ -32,17 +32,17 @@ namespace KLineIndicators
 			// Each line is scanned only from its first computed bar, so the zeros before it do not
 			// stretch the scale. +DI and -DI start at period, and ADX starts period + adxPeriod -
 			// 1.
-			GetValueMaxMin((float[])((System.Collections.ArrayList)m_data)[0], ((int[])this.m_periods)[0]);
-			GetValueMaxMin((float[])((System.Collections.ArrayList)m_data)[1], ((int[])this.m_periods)[0]);
-			GetValueMaxMin((float[])((System.Collections.ArrayList)m_data)[2], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] - 1);
-			GetValueMaxMin((float[])((System.Collections.ArrayList)m_data)[3], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] + ((int[])this.m_periods)[2] - 1);
+			GetValueMaxMin((float[])m_data[0], ((int[])this.m_periods)[0]);
+			GetValueMaxMin((float[])m_data[1], ((int[])this.m_periods)[0]);
+			GetValueMaxMin((float[])m_data[2], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] - 1);
+			GetValueMaxMin((float[])m_data[3], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] + ((int[])this.m_periods)[2] - 1);
 			// The coordinates are drawn after m_max and m_min are set, because they depend on the
 			// final range.
 			DrawCoordinate(a, 2, 1);
-			DrawLine(a, (float[])((System.Collections.ArrayList)m_data)[0], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[0]);
-			DrawLine(a, (float[])((System.Collections.ArrayList)m_data)[1], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[1]);
-			DrawLine(a, (float[])((System.Collections.ArrayList)m_data)[2], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[2]);
-			DrawLine(a, (float[])((System.Collections.ArrayList)m_data)[3], (((int[])this.m_periods)[0] + ((int[])this.m_periods)[1]) + ((int[])this.m_periods)[2] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[3]);
+			DrawLine(a, (float[])m_data[0], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[0]);
+			DrawLine(a, (float[])m_data[1], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[1]);
+			DrawLine(a, (float[])m_data[2], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[2]);
+			DrawLine(a, (float[])m_data[3], (((int[])this.m_periods)[0] + ((int[])this.m_periods)[1]) + ((int[])this.m_periods)[2] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[3]);
 			DrawUserAnalyTechLines(a);
 		}
 		override public void DrawGrid(Graphics a)
@@ -59,7 +59,7 @@ namespace KLineIndicators
 			// count check.
 			for (int i = 0; i < 5; i++)
 			{
-				((System.Collections.ArrayList)m_data).Add(new float[m_kData.Count]);
+				m_data.Add(new float[m_kData.Count]);
 			}
 			if (m_kData == null || m_kData.Count <= 0)
 			{
@@ -70,16 +70,16 @@ namespace KLineIndicators
 			int adxrPeriod = ((int[])this.m_periods)[2];
 			for (int i = 0; i < 5; i++)
 			{
-				((System.Collections.ArrayList)m_data)[i] = new float[m_kData.Count];
+				m_data[i] = new float[m_kData.Count];
 			}
-			float[] plusDi = (float[])((System.Collections.ArrayList)m_data)[0];
-			float[] minusDi = (float[])((System.Collections.ArrayList)m_data)[1];
-			float[] trueRange = (float[])((System.Collections.ArrayList)m_data)[2];
-			float[] adx = (float[])((System.Collections.ArrayList)m_data)[2];
-			float[] adxr = (float[])((System.Collections.ArrayList)m_data)[3];
-			float[] plusDm = (float[])((System.Collections.ArrayList)m_data)[3];
-			float[] minusDm = (float[])((System.Collections.ArrayList)m_data)[4];
-			float[] dx = (float[])((System.Collections.ArrayList)m_data)[4];
+			float[] plusDi = (float[])m_data[0];
+			float[] minusDi = (float[])m_data[1];
+			float[] trueRange = (float[])m_data[2];
+			float[] adx = (float[])m_data[2];
+			float[] adxr = (float[])m_data[3];
+			float[] plusDm = (float[])m_data[3];
+			float[] minusDm = (float[])m_data[4];
+			float[] dx = (float[])m_data[4];
 			// With fewer bars than period there is no full window, and every value stays 0.
 			if (m_kData.Count < period)
 			{

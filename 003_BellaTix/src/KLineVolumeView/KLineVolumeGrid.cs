@@ -203,7 +203,7 @@ namespace KLineVolumeView
             // The guard avoids dividing by zero in the bar height below.
             if (m_maxVolume == 0)
                 return;
-            x = (float)m_rc.X + (float)TrendContentOffsetX;
+            x = (float)m_rc.X + TrendContentOffsetX;
             for (int i = 0; i < PELVONORViewCtl.KlinesModels.Count; i++)
             {
                 vol = PELVONORViewCtl.KlinesModels[i].Volume;

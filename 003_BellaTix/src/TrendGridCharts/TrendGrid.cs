@@ -56,7 +56,7 @@ namespace TrendGridCharts
             m_data = new ArrayList();
             for (lineIndex = 0; lineIndex < 3; lineIndex++)
             {
-                AppendItem((object)m_data, new float[CountItems((object)m_kData)]);
+                AppendItem(m_data, new float[CountItems(m_kData)]);
             }
             if (m_kData == null)
             {

@@ -50,13 +50,13 @@ namespace BellaTix.Popups {
             this.currentGrid = grid;
             // A zero price counts as missing and is shown as "--" instead of a formatted value.
             if ((this.currentGrid.PELVONORViewCtl.WareQuot.m_nBidPrice != 0)) {
-                this.QoutModel.BidPrice = ((string)(this.currentGrid.GetWareShowPriceString(string.Format("{0}", this.currentGrid.PELVONORViewCtl.WareQuot.m_nBidPrice))));
+                this.QoutModel.BidPrice = this.currentGrid.GetWareShowPriceString(string.Format("{0}", this.currentGrid.PELVONORViewCtl.WareQuot.m_nBidPrice));
             }
             else {
                 this.QoutModel.BidPrice = "--";
             }
             if ((this.currentGrid.PELVONORViewCtl.WareQuot.m_nOfferPrice != 0)) {
-                this.QoutModel.OfferPrice = ((string)(this.currentGrid.GetWareShowPriceString(string.Format("{0}", this.currentGrid.PELVONORViewCtl.WareQuot.m_nOfferPrice))));
+                this.QoutModel.OfferPrice = this.currentGrid.GetWareShowPriceString(string.Format("{0}", this.currentGrid.PELVONORViewCtl.WareQuot.m_nOfferPrice));
             }
             else {
                 this.QoutModel.OfferPrice = "--";

@@ -47,7 +47,7 @@ namespace BellaTix.Popups {
                 this.BidPriceValue = value;
                 // The handler is copied to a local first, so the null check and the call act on
                 // the same delegate even if a subscriber is removed between them.
-                object handler = ((object)(this.propertyChangedHandler));
+                object handler = this.propertyChangedHandler;
                 if ((handler != null)) {
                     ((PropertyChangedEventHandler)(handler))(this, new PropertyChangedEventArgs(@"BidPrice"));
                 }
@@ -62,7 +62,7 @@ namespace BellaTix.Popups {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.OfferPriceValue = value;
-                object handler = ((object)(this.propertyChangedHandler));
+                object handler = this.propertyChangedHandler;
                 if ((handler != null)) {
                     ((PropertyChangedEventHandler)(handler))(this, new PropertyChangedEventArgs(@"OfferPrice"));
                 }
@@ -77,7 +77,7 @@ namespace BellaTix.Popups {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.buyTextColor = value;
-                object handler = ((object)(this.propertyChangedHandler));
+                object handler = this.propertyChangedHandler;
                 if ((handler != null)) {
                     ((PropertyChangedEventHandler)(handler))(this, new PropertyChangedEventArgs(@"BuyTextColor"));
                 }
@@ -92,7 +92,7 @@ namespace BellaTix.Popups {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.sellTextColor = value;
-                object handler = ((object)(this.propertyChangedHandler));
+                object handler = this.propertyChangedHandler;
                 if ((handler != null)) {
                     ((PropertyChangedEventHandler)(handler))(this, new PropertyChangedEventArgs(@"SellTextColor"));
                 }

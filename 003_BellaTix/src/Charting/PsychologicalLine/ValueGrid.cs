@@ -33,12 +33,12 @@ namespace Charting.PsychologicalLine
             m_min = 10000;
             for (periodIndex = 0; periodIndex < ((int[])m_periods).Count<int>(); periodIndex++)
             {
-                GetValueMaxMin((float[])((ArrayList)m_data)[periodIndex], ((int[])m_periods)[periodIndex]);
+                GetValueMaxMin((float[])m_data[periodIndex], ((int[])m_periods)[periodIndex]);
             }
             DrawCoordinate(graphics, 2, 1);
             for (lineIndex = 0; lineIndex < ((int[])m_periods).Count<int>(); lineIndex++)
             {
-                DrawLine(graphics, (float[])((ArrayList)m_data)[lineIndex], ((int[])m_periods)[lineIndex], PELVONORGrid.rhColor.clIndicator[lineIndex]);
+                DrawLine(graphics, (float[])m_data[lineIndex], ((int[])m_periods)[lineIndex], PELVONORGrid.rhColor.clIndicator[lineIndex]);
             }
             DrawUserAnalyTechLines(graphics);
         }
@@ -54,7 +54,7 @@ namespace Charting.PsychologicalLine
             m_data = new ArrayList();
             for (lineIndex = 0; lineIndex < 3; lineIndex++)
             {
-                ((ArrayList)m_data).Add(new float[CountItems(m_kData)]);
+                m_data.Add(new float[CountItems(m_kData)]);
             }
             if (m_kData == null)
             {
@@ -75,7 +75,7 @@ namespace Charting.PsychologicalLine
                     continue;
                 }
                 SetDataItem(m_data, periodIndex, new float[m_kData.Count]);
-                CalculateUpRatio(((int[])m_periods)[periodIndex], (float[])((ArrayList)m_data)[periodIndex]);
+                CalculateUpRatio(((int[])m_periods)[periodIndex], (float[])m_data[periodIndex]);
             }
         }
 

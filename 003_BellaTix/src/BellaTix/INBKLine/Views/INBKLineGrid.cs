@@ -809,7 +809,7 @@ namespace BellaTix.INBKLine.Views
             // The price tag is drawn at a fixed 40 pixels from the right edge, centred a little
             // above the mouse y.
             graphic.FillRectangle(PELVONORGrid.rhColor.clFlotBackBrush, new Rectangle((int)FrameWidth - 40, (int)MousePoint.Y - 12, 100, (int)PELVONORViewCtl.FontSize));
-            graphic.DrawString(s, PELVONORViewCtl.KLineFont, brush, (float)FrameWidth - 40f, (float)MousePoint.Y - 12f);
+            graphic.DrawString(s, PELVONORViewCtl.KLineFont, brush, FrameWidth - 40f, (float)MousePoint.Y - 12f);
 
             int index = GetMousePointStayItemsIndex();
             // This is the centre of the hovered bar. It is clamped so it never goes left of the
