@@ -43,7 +43,7 @@ namespace TradeClient.NetWork
         }
 
         public delegate void OnCanceledEventHandle(string message);
-        private OnCanceledEventHandle pu;
+        private OnCanceledEventHandle _onCanceled;
         public event OnCanceledEventHandle OnCanceled
         { 
             add { 
@@ -52,22 +52,22 @@ namespace TradeClient.NetWork
                 // holds the snapshot taken, otherwise the loop retries with the newer value.
                 do
                 {
-                    ot = pu;
+                    ot = _onCanceled;
                     nt = (OnCanceledEventHandle)Delegate.Combine(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref pu, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onCanceled, nt, ot) != ot);
             }
             remove { 
                 OnCanceledEventHandle ot, nt;
                 do
                 {
-                    ot = pu;
+                    ot = _onCanceled;
                     nt = (OnCanceledEventHandle)Delegate.Remove(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref pu, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onCanceled, nt, ot) != ot);
             }
         }
 
         public delegate void OnFailedEventHandle(string error);
-        private OnFailedEventHandle pv;
+        private OnFailedEventHandle _onFailed;
         public event OnFailedEventHandle OnFailed
         {
             add
@@ -75,18 +75,18 @@ namespace TradeClient.NetWork
                 OnFailedEventHandle ot, nt;
                 do
                 {
-                    ot = pv;
+                    ot = _onFailed;
                     nt = (OnFailedEventHandle)Delegate.Combine(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref pv, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onFailed, nt, ot) != ot);
             }
             remove
             {
                 OnFailedEventHandle ot, nt;
                 do
                 {
-                    ot = pv;
+                    ot = _onFailed;
                     nt = (OnFailedEventHandle)Delegate.Remove(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref pv, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onFailed, nt, ot) != ot);
             }
         }
 
@@ -95,7 +95,7 @@ namespace TradeClient.NetWork
         /// empty for non-gzip replies.
         /// </summary>
         public delegate void OnSuccessEventHandle(string result, byte[] temp);
-        private OnSuccessEventHandle px;
+        private OnSuccessEventHandle _onSuccess;
         public event OnSuccessEventHandle OnSuccess
         {
             add 
@@ -103,23 +103,23 @@ namespace TradeClient.NetWork
                 OnSuccessEventHandle ot,nt;
                 do
                 {
-                    ot = px;
+                    ot = _onSuccess;
                     nt = (OnSuccessEventHandle)Delegate.Combine(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref px, nt, ot) != ot);     
+                } while (System.Threading.Interlocked.CompareExchange(ref _onSuccess, nt, ot) != ot);     
             }
             remove
             {
                 OnSuccessEventHandle ot,nt;
                 do
                 {
-                    ot = px;
+                    ot = _onSuccess;
                     nt = (OnSuccessEventHandle)Delegate.Remove(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref px, nt, ot) != ot);       
+                } while (System.Threading.Interlocked.CompareExchange(ref _onSuccess, nt, ot) != ot);       
             }
         }
 
         public delegate void OnFailedEventHandleWithSender(string error, object sender);
-        private OnFailedEventHandleWithSender py;
+        private OnFailedEventHandleWithSender _onFailedWithSender;
         public event OnFailedEventHandleWithSender OnFailedWithSender
         {
             add
@@ -127,23 +127,23 @@ namespace TradeClient.NetWork
                 OnFailedEventHandleWithSender ot, nt;
                 do
                 {
-                    ot = py;
+                    ot = _onFailedWithSender;
                     nt = (OnFailedEventHandleWithSender)Delegate.Combine(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref py, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onFailedWithSender, nt, ot) != ot);
             }
             remove
             {
                 OnFailedEventHandleWithSender ot, nt;
                 do
                 {
-                    ot = py;
+                    ot = _onFailedWithSender;
                     nt = (OnFailedEventHandleWithSender)Delegate.Remove(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref py, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onFailedWithSender, nt, ot) != ot);
             }
         }
 
         public delegate void OnSuccessEventHandleWithSender(string result, object sender);
-        private OnSuccessEventHandleWithSender pz;
+        private OnSuccessEventHandleWithSender _onSuccessWithSender;
         public event OnSuccessEventHandleWithSender OnSuccessWithSender
         {
             add
@@ -151,18 +151,18 @@ namespace TradeClient.NetWork
                 OnSuccessEventHandleWithSender ot, nt;
                 do
                 {
-                    ot = pz;
+                    ot = _onSuccessWithSender;
                     nt = (OnSuccessEventHandleWithSender)Delegate.Combine(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref pz, nt, ot) != ot);
+                } while (System.Threading.Interlocked.CompareExchange(ref _onSuccessWithSender, nt, ot) != ot);
             }
             remove
             {
                 OnSuccessEventHandleWithSender ot, nt;
                 do
                 {
-                    ot = pz;
+                    ot = _onSuccessWithSender;
                     nt = (OnSuccessEventHandleWithSender)Delegate.Remove(ot, value);
-                } while (System.Threading.Interlocked.CompareExchange(ref pz, nt, ot) != ot);      
+                } while (System.Threading.Interlocked.CompareExchange(ref _onSuccessWithSender, nt, ot) != ot);      
             }
         }
 
@@ -223,12 +223,12 @@ namespace TradeClient.NetWork
 
         private void WorkOverSucess(object sender, EventArgs e)
         {
-            px.Invoke((string)sender, null);
+            _onSuccess.Invoke((string)sender, null);
         }
 
         private void WorkOverFailed(object sender, EventArgs e)
         {
-            pv.Invoke((string)sender);
+            _onFailed.Invoke((string)sender);
         }
 
         /// <summary>
@@ -274,8 +274,8 @@ namespace TradeClient.NetWork
         {
             // OnSuccess handlers run on the UI thread through a blocking Dispatcher.Invoke, so
             // this callback thread waits until they finish.
-            OnSuccessEventHandle success = px;
-            OnSuccessEventHandleWithSender successWithSender = pz;
+            OnSuccessEventHandle success = _onSuccess;
+            OnSuccessEventHandleWithSender successWithSender = _onSuccessWithSender;
             if (success != null)
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
@@ -298,15 +298,15 @@ namespace TradeClient.NetWork
         /// </summary>
         private void Failed(String error)
         {
-            OnFailedEventHandle failed = pv;
+            OnFailedEventHandle failed = _onFailed;
             if (failed != null)
             {
                 IPRUtil.DoActionInUIThread(() => failed(error));
             }
 
-            if (py != null) 
+            if (_onFailedWithSender != null) 
             {
-                py(error, this);
+                _onFailedWithSender(error, this);
             }
               
         }
@@ -389,9 +389,9 @@ namespace TradeClient.NetWork
                 // none.
                 if (werror.Status == WebExceptionStatus.RequestCanceled)
                 {
-                    if (pu != null)
+                    if (_onCanceled != null)
                     {
-                        pu(Const.NET_CANCELED);
+                        _onCanceled(Const.NET_CANCELED);
                     }
                 }
                 else
@@ -439,7 +439,7 @@ namespace TradeClient.NetWork
                 System.Net.WebException werror = e as System.Net.WebException;
                 if (werror != null && werror.Status == WebExceptionStatus.RequestCanceled)
                 {
-                    OnCanceledEventHandle canceled = pu;
+                    OnCanceledEventHandle canceled = _onCanceled;
                     if (canceled != null)
                     {
                         canceled(Const.NET_CANCELED);
@@ -551,11 +551,11 @@ namespace TradeClient.NetWork
             }
 
             //对任何事件监听函数置空。
-            pu = null;
-            pv = null;
-            px = null;
-            py = null;
-            pz = null;
+            _onCanceled = null;
+            _onFailed = null;
+            _onSuccess = null;
+            _onFailedWithSender = null;
+            _onSuccessWithSender = null;
 
             _verify = true;
             _url = string.Empty;
