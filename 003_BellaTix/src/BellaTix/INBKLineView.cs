@@ -907,9 +907,9 @@ namespace BellaTix {
 
             /// STEP 1: 清除所有选中的需拖动画线选项
             num = DrawingsRecordList.Count;
-            for (int ik_ = 0; ik_ < num; ik_++)
+            for (int i = 0; i < num; i++)
             {
-                drawRecord = DrawingsRecordList[ik_];
+                drawRecord = DrawingsRecordList[i];
                 if (drawRecord.isSelected)
                 {
                     drawRecord.isSelected = false;
