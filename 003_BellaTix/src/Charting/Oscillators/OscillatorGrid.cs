@@ -42,7 +42,7 @@ namespace Charting.Oscillators
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public override void DrawGrid(System.Drawing.Graphics a)
+		public override void DrawGrid(System.Drawing.Graphics g)
 		{
 		}
 
@@ -51,7 +51,7 @@ namespace Charting.Oscillators
 		{
 			// Two arrays: the difference of the two closing averages, then its signal line.
 			m_data = new ArrayList();
-			for (int a = 0; a < 2; a++)
+			for (int i = 0; i < 2; i++)
 			{
 				AddItem(m_data, new float[GetCount(m_kData)]);
 			}
@@ -66,34 +66,34 @@ namespace Charting.Oscillators
 				return;
 			}
 
-			int b = periods[0];
-			int c = periods[1];
+			int shortPeriod = periods[0];
+			int longPeriod = periods[1];
 			// If there are fewer candles than the longer period, both arrays stay all zero.
-			if (GetCount(m_kData) < MaxOf(b, c))
+			if (GetCount(m_kData) < MaxOf(shortPeriod, longPeriod))
 			{
 				return;
 			}
 
-			for (int e = 0; e < 2; e++)
+			for (int i = 0; i < 2; i++)
 			{
-				SetItem(m_data, e, new float[GetCount(m_kData)]);
+				SetItem(m_data, i, new float[GetCount(m_kData)]);
 			}
 
-			// f first holds the periods[0] close average and g the periods[1] one. After the loop,
-			// f holds their difference and g is overwritten with the signal.
-			float[] f = (float[])GetItem(m_data, 0);
-			float[] g = (float[])GetItem(m_data, 1);
-			AverageClose(periods[0], f);
-			AverageClose(periods[1], g);
+			// difference first holds the periods[0] close average and signal the periods[1] one.
+			// After the loop, difference holds their difference and signal is overwritten with the signal.
+			float[] difference = (float[])GetItem(m_data, 0);
+			float[] signal = (float[])GetItem(m_data, 1);
+			AverageClose(periods[0], difference);
+			AverageClose(periods[1], signal);
 			// Starts at periods[1]-1, the first index where the periods[1] average exists.
 			for (int n = periods[1] - 1; n < GetCount(m_kData); n++)
 			{
-				f[n] -= g[n];
+				difference[n] -= signal[n];
 			}
 
 			// The signal is the periods[0] average of the difference, taken from where the
 			// difference begins.
-			AverageRange(periods[1] - 1, GetCount(m_kData), periods[0], f, g);
+			AverageRange(periods[1] - 1, GetCount(m_kData), periods[0], difference, signal);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
