@@ -50,7 +50,7 @@ namespace Charting.Indicators
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public override void DrawGrid(System.Drawing.Graphics a)
+		public override void DrawGrid(System.Drawing.Graphics g)
 		{
 		}
 
@@ -94,31 +94,31 @@ namespace Charting.Indicators
 			float mid;
 			// Starts at day 1 because day 0 has no previous day. This loop sums days 1 to
 			// period-1, and the main loop adds the last day of the first window.
-			for (int f = 1; f < period; f++)
+			for (int i = 1; i < period; i++)
 			{
-				mid = (float)(GetHigh(m_kData[f - 1]) + GetLow(m_kData[f - 1])) / 2f;
-				up += (float)GetHigh(m_kData[f]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[f]) - mid;
-				down += mid - (float)GetLow(m_kData[f]) <= 0f ? 0f : mid - (float)GetLow(m_kData[f]);
+				mid = (float)(GetHigh(m_kData[i - 1]) + GetLow(m_kData[i - 1])) / 2f;
+				up += (float)GetHigh(m_kData[i]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[i]) - mid;
+				down += mid - (float)GetLow(m_kData[i]) <= 0f ? 0f : mid - (float)GetLow(m_kData[i]);
 			}
 
 			float last = 0;
-			for (int o = period; o < GetCount(m_kData); o++)
+			for (int i = period; i < GetCount(m_kData); i++)
 			{
-				mid = (float)(GetHigh(m_kData[o - 1]) + GetLow(m_kData[o - 1])) / 2f;
-				up += (float)GetHigh(m_kData[o]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[o]) - mid;
-				down += mid - (float)GetLow(m_kData[o]) <= 0f ? 0f : mid - (float)GetLow(m_kData[o]);
+				mid = (float)(GetHigh(m_kData[i - 1]) + GetLow(m_kData[i - 1])) / 2f;
+				up += (float)GetHigh(m_kData[i]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[i]) - mid;
+				down += mid - (float)GetLow(m_kData[i]) <= 0f ? 0f : mid - (float)GetLow(m_kData[i]);
 				// When down is 0 the ratio cannot be computed, so the previous value is carried
 				// forward.
-				result[o] = last;
+				result[i] = last;
 				if (down != 0f)
 				{
-					result[o] = up / down * 100f;
+					result[i] = up / down * 100f;
 				}
 
-				last = result[o];
+				last = result[i];
 				// Removes the oldest day of the window after the result is written, so the next
 				// iteration again sums exactly `period` days.
-				int x = o - period + 1;
+				int x = i - period + 1;
 				mid = (float)(GetHigh(m_kData[x - 1]) + GetLow(m_kData[x - 1])) / 2f;
 				up -= (float)GetHigh(m_kData[x]) - mid <= 0f ? 0f : (float)GetHigh(m_kData[x]) - mid;
 				down -= mid - (float)GetLow(m_kData[x]) <= 0f ? 0f : mid - (float)GetLow(m_kData[x]);
