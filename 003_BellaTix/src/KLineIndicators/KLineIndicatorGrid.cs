@@ -18,7 +18,7 @@ namespace KLineIndicators
 			m_periods = new int[] { 14, 14, 6 };
 		}
 
-		override public void Draw(Graphics a)
+		override public void Draw(Graphics g)
 		{
 			if (m_kData == null)
 			{
@@ -38,14 +38,14 @@ namespace KLineIndicators
 			GetValueMaxMin((float[])m_data[3], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] + ((int[])this.m_periods)[2] - 1);
 			// The coordinates are drawn after m_max and m_min are set, because they depend on the
 			// final range.
-			DrawCoordinate(a, 2, 1);
-			DrawLine(a, (float[])m_data[0], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[0]);
-			DrawLine(a, (float[])m_data[1], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[1]);
-			DrawLine(a, (float[])m_data[2], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[2]);
-			DrawLine(a, (float[])m_data[3], (((int[])this.m_periods)[0] + ((int[])this.m_periods)[1]) + ((int[])this.m_periods)[2] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[3]);
-			DrawUserAnalyTechLines(a);
+			DrawCoordinate(g, 2, 1);
+			DrawLine(g, (float[])m_data[0], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[0]);
+			DrawLine(g, (float[])m_data[1], ((int[])this.m_periods)[0], BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[1]);
+			DrawLine(g, (float[])m_data[2], ((int[])this.m_periods)[0] + ((int[])this.m_periods)[1] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[2]);
+			DrawLine(g, (float[])m_data[3], (((int[])this.m_periods)[0] + ((int[])this.m_periods)[1]) + ((int[])this.m_periods)[2] - 1, BellaTix.INBKLine.Views.PELVONORGrid.rhColor.clIndicator[3]);
+			DrawUserAnalyTechLines(g);
 		}
-		override public void DrawGrid(Graphics a)
+		override public void DrawGrid(Graphics g)
 		{
 		}
 		override public void Calculate()
