@@ -494,8 +494,8 @@ namespace BellaTix.INBKLine.Views
         /// <summary>
         /// 绘制数字
         /// </summary>
-        /// <param name="a"></param>
-        private void DrawTrendNumbers(Graphics a)
+        /// <param name="graphic"></param>
+        private void DrawTrendNumbers(Graphics graphic)
         {
             List<string> yPrice = new List<string>();
             List<string> pricePercent = new List<string>();
@@ -534,15 +534,15 @@ namespace BellaTix.INBKLine.Views
                 // when equal.
                 if (Common.SafeGetDouble(yPrice[i]) * 1000d / 10d * 10d > Common.SafeGetDouble(preClose) * 1000d / 10d * 10d)
                 {
-                    a.DrawString(yPrice[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendRedBrush, x, y);
+                    graphic.DrawString(yPrice[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendRedBrush, x, y);
                 }
                 else if (Common.SafeGetDouble(yPrice[i]) * 1000d / 10d * 10d < Common.SafeGetDouble(preClose) * 1000d / 10d * 10d)
                 {
-                    a.DrawString(yPrice[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendGreeBrush, x, y);
+                    graphic.DrawString(yPrice[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendGreeBrush, x, y);
                 }
                 else
                 {
-                    a.DrawString(yPrice[i], PELVONORViewCtl.KLineFont, brush, x, y);
+                    graphic.DrawString(yPrice[i], PELVONORViewCtl.KLineFont, brush, x, y);
                 }
             }
 
@@ -555,15 +555,15 @@ namespace BellaTix.INBKLine.Views
                 float y = m_rc.Height * i / (pricePercent.Count - 1) + 4;
                 if (value == 0d)
                 {
-                    a.DrawString(pricePercent[i], PELVONORViewCtl.KLineFont, brush, percentX, y);
+                    graphic.DrawString(pricePercent[i], PELVONORViewCtl.KLineFont, brush, percentX, y);
                 }
                 else if (value > 0d)
                 {
-                    a.DrawString(pricePercent[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendRedBrush, percentX, y);
+                    graphic.DrawString(pricePercent[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendRedBrush, percentX, y);
                 }
                 else if (value < 0d)
                 {
-                    a.DrawString(pricePercent[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendGreeBrush, percentX, y);
+                    graphic.DrawString(pricePercent[i], PELVONORViewCtl.KLineFont, PELVONORGrid.rhColor.clTrendGreeBrush, percentX, y);
                 }
             }
         }
@@ -589,14 +589,14 @@ namespace BellaTix.INBKLine.Views
             for (int n = 0; n < PELVONORViewCtl.KlinesModels.Count; n++)
             {
                 // The offset from the previous close, in scaled integer price units.
-                int ii = (int)PELVONORViewCtl.KlinesModels[n].Close - PELVONORViewCtl.PreClose;
+                int offset = (int)PELVONORViewCtl.KlinesModels[n].Close - PELVONORViewCtl.PreClose;
                 int y2;
                 if (_maxTrendOffset != 0)
                 {
                     // An offset of _maxTrendOffset reaches the top or bottom edge. Example: a
                     // half-height of 100, offset 50 and max 100 puts the point 50 pixels above the
                     // middle.
-                    y2 = m_rc.Y + (int)PELVONORViewCtl.GridBorderWidth + m_rc.Height / 2 + -(ii * m_rc.Height / 2 / _maxTrendOffset);
+                    y2 = m_rc.Y + (int)PELVONORViewCtl.GridBorderWidth + m_rc.Height / 2 + -(offset * m_rc.Height / 2 / _maxTrendOffset);
                 }
                 else
                 {
@@ -631,21 +631,21 @@ namespace BellaTix.INBKLine.Views
                 // volume, taken up to and including bar n.
                 totalVolume += PELVONORViewCtl.KlinesModels[n].Volume;
                 totalAmount += PELVONORViewCtl.KlinesModels[n].Amount;
-                int ii;
+                int offset;
                 if (totalVolume != 0L)
                 {
                     // An amount of 10000 over a volume of 10 gives 1000, which is then measured
                     // against PreClose like the price line.
-                    ii = (int)(totalAmount / totalVolume - PELVONORViewCtl.PreClose);
+                    offset = (int)(totalAmount / totalVolume - PELVONORViewCtl.PreClose);
                 }
                 else
                 {
-                    ii = 0;
+                    offset = 0;
                 }
                 int y2;
                 if (_maxTrendOffset != 0)
                 {
-                    y2 = m_rc.Y + (int)PELVONORViewCtl.GridBorderWidth + m_rc.Height / 2 + -(ii * m_rc.Height / 2 / _maxTrendOffset);
+                    y2 = m_rc.Y + (int)PELVONORViewCtl.GridBorderWidth + m_rc.Height / 2 + -(offset * m_rc.Height / 2 / _maxTrendOffset);
                 }
                 else
                 {
@@ -694,8 +694,8 @@ namespace BellaTix.INBKLine.Views
         /// <summary>
         /// 绘制最新价格线及其价格
         /// </summary>
-        /// <param name="a"></param>
-        private void DrawStayPriceLine(Graphics a)
+        /// <param name="graphic"></param>
+        private void DrawStayPriceLine(Graphics graphic)
         {
             if (PELVONORViewCtl.KlinesModels == null)
             {
@@ -743,9 +743,9 @@ namespace BellaTix.INBKLine.Views
                 }
             }
             // y is clamped to at least 1 so the line stays inside the top edge.
-            a.DrawLine(redPen, new PointF(lineStartX, Math.Max(1f, y)), new PointF(lineEndX, Math.Max(1f, y)));
-            a.FillRectangle(redBrush, new Rectangle(rectX, (int)(y - PELVONORViewCtl.FontSize / 2f), rectWidth, (int)PELVONORViewCtl.FontSize));
-            a.DrawString(s, PELVONORViewCtl.KLineFont, brush, textX, y - PELVONORViewCtl.FontSize / 2f);
+            graphic.DrawLine(redPen, new PointF(lineStartX, Math.Max(1f, y)), new PointF(lineEndX, Math.Max(1f, y)));
+            graphic.FillRectangle(redBrush, new Rectangle(rectX, (int)(y - PELVONORViewCtl.FontSize / 2f), rectWidth, (int)PELVONORViewCtl.FontSize));
+            graphic.DrawString(s, PELVONORViewCtl.KLineFont, brush, textX, y - PELVONORViewCtl.FontSize / 2f);
         }
         #endregion
 
@@ -855,7 +855,7 @@ namespace BellaTix.INBKLine.Views
             INBKLineConstant.ReferencePoint firstPoint = PELVONORViewCtl.DrawingsRecordList.Last().points[0];
             double _maxPrice = PELVONORViewCtl.HighestPrice;
             double _minPrice = PELVONORViewCtl.LowestPrice;
-            double _hyp = PELVONORViewCtl.ItemSpace;
+            double _itemSpace = PELVONORViewCtl.ItemSpace;
             double height = FrameHeight;
             if (_maxPrice == _minPrice)
             {
@@ -883,9 +883,9 @@ namespace BellaTix.INBKLine.Views
                 _ePrice = endPoint.Price;
             }
 
-            double halfSpace = _hyp / 2d;
-            double startX = PELVONORViewCtl.ContentOffsetX + (firstPoint.Index - PELVONORViewCtl.ShowKLineStartIndex) * _hyp + halfSpace;
-            double endX = PELVONORViewCtl.ContentOffsetX + (endIndex - PELVONORViewCtl.ShowKLineStartIndex) * _hyp + halfSpace;
+            double halfSpace = _itemSpace / 2d;
+            double startX = PELVONORViewCtl.ContentOffsetX + (firstPoint.Index - PELVONORViewCtl.ShowKLineStartIndex) * _itemSpace + halfSpace;
+            double endX = PELVONORViewCtl.ContentOffsetX + (endIndex - PELVONORViewCtl.ShowKLineStartIndex) * _itemSpace + halfSpace;
             // Price maps to y over the whole frame height, using HighestPrice and LowestPrice.
             // This is not the m_rc scaling used by the candles.
             double startY = (int)((_maxPrice - firstPoint.Price) / (_maxPrice - _minPrice) * height);
