@@ -147,10 +147,10 @@ namespace BellaTix.INBKLine.Views
                 count = 1;
             }
 
-            var b = (int)((double)GetListCount(PELVONORViewCtl.ShowKLineItems) / (double)count);
-            if (b == 33)
+            var step = (int)((double)GetListCount(PELVONORViewCtl.ShowKLineItems) / (double)count);
+            if (step == 33)
             {
-                b = 32;
+                step = 32;
             }
 
             var elements = GetListCount(PELVONORViewCtl.ShowKLineItems);
@@ -162,13 +162,13 @@ namespace BellaTix.INBKLine.Views
                 var p2 = new PointF(number, PELVONORViewCtl.ScaleSmallXYWidth);
                 DrawPointFLine(graphic, whitePen, p1, p2);
 
-                if (i * b >= elements)
+                if (i * step >= elements)
                 {
                     return;
                 }
 
-                var timeText = (string)FormatTime(GetItemTime(PELVONORViewCtl.ShowKLineItems[i * b]));
-                var dateText = (string)FormatDateMonthDay(GetItemDate(PELVONORViewCtl.ShowKLineItems[i * b]));
+                var timeText = (string)FormatTime(GetItemTime(PELVONORViewCtl.ShowKLineItems[i * step]));
+                var dateText = (string)FormatDateMonthDay(GetItemDate(PELVONORViewCtl.ShowKLineItems[i * step]));
                 var t = (string)FormatString3(ResourceTable.Lookup.qJTUhRopRO(90), dateText, timeText);
 
                 DrawTextAt(graphic, t, font, PELVONORGrid.rhColor.clNumberBrush,
