@@ -1028,11 +1028,11 @@ namespace BellaTix.DataSource
         /// so the fixed offset does not change the comparisons. The parse throws if the formatted
         /// date or time is not valid.
         /// </summary>
-        long GetTimeStamp(uint a, uint b)
+        long GetTimeStamp(uint date, uint time)
         {
             string t = string.Format("{0} {1}",
-                                  INBKLineConstant.DateToYYYYMMDDFromUInt32(a),
-                                  INBKLineConstant.TimeToHHMMSSssFromUInt32(b));
+                                  INBKLineConstant.DateToYYYYMMDDFromUInt32(date),
+                                  INBKLineConstant.TimeToHHMMSSssFromUInt32(time));
             DateTime t1 = DateTime.Parse(t);
             DateTime t2 = DateTime.Parse("1970-01-01 08:00:00");
             TimeSpan t3 = t1 - t2;
