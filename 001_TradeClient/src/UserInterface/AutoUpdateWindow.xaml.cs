@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Interop;
-using ufh = TradeClient.Utils.IPRUtil;
+using IPRUtil = TradeClient.Utils.IPRUtil;
 
 namespace TradeClient.UserInterface
 {
@@ -42,7 +42,7 @@ namespace TradeClient.UserInterface
             //退出
             this.Cancel.Click += new RoutedEventHandler((a, b) =>
             {
-                if (ufh.IsConfirm("确定退出系统", "提示框")) Environment.Exit(0);
+                if (IPRUtil.IsConfirm("确定退出系统", "提示框")) Environment.Exit(0);
             });
             if (String.IsNullOrEmpty(this.updateUrl))
             {
@@ -89,7 +89,7 @@ namespace TradeClient.UserInterface
 
         public void DownloadFile()
         {
-            if (!ufh.HasWritePermissionOnDir(AppDomain.CurrentDomain.BaseDirectory))
+            if (!IPRUtil.HasWritePermissionOnDir(AppDomain.CurrentDomain.BaseDirectory))
             {
                 MessageBox.Show("没有文件读写权限，请右键以管理员身份运行！");
                 Environment.Exit(1);
@@ -126,7 +126,7 @@ namespace TradeClient.UserInterface
 
                 Thread.Sleep(2000);
 
-                this.LoadPercentLabel.Dispatcher.Invoke(new Action<StackPanel, StackPanel>(this.SetLoadPercentLabel), this.DownLoadStackPanel, this.UpdateStackPanel);//显示下载完成
+                this.LoadPercentLabel.Dispatcher.Invoke(new Action<StackPanel, StackPanel>(this.SwitchPanels), this.DownLoadStackPanel, this.UpdateStackPanel);//显示下载完成
                 Thread.Sleep(3000);
 
                 Task doZipTask = new Task(() =>
@@ -167,10 +167,10 @@ namespace TradeClient.UserInterface
             this.pgbUpdate.Value = value;
             this.LoadPercentLabel.Content = "已下载" + (value / this.pgbUpdate.Maximum * 100).ToString("0") + "%";
         }
-        private void SetLoadPercentLabel(StackPanel aa, StackPanel bb)
+        private void SwitchPanels(StackPanel hiddenPanel, StackPanel shownPanel)
         {
-            aa.Visibility = System.Windows.Visibility.Hidden;
-            bb.Visibility = System.Windows.Visibility.Visible;
+            hiddenPanel.Visibility = System.Windows.Visibility.Hidden;
+            shownPanel.Visibility = System.Windows.Visibility.Visible;
         }
 
         private void UnZipFile()
@@ -273,7 +273,7 @@ namespace TradeClient.UserInterface
 
         private void CleanUp()
         {
-            ufh.RunOnUIThread(() =>
+            IPRUtil.RunOnUIThread(() =>
             {
                 if (File.Exists(this.zipFilepath))
                 {
