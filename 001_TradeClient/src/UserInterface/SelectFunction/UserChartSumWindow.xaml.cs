@@ -106,13 +106,13 @@ namespace TradeClient.UserInterface.SelectFunction
                     // preview is not rebuilt.
                     try
                     {
-                        MyJsonData aa = MyJsonMapper.ToObject(jsonString);
-                        ChildDataGrid1.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["TagMoneys"]).ToJson(), new List<OnlineBuyInitWare>());
-                        ChildDataGrid2.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["ShareWares"]).ToJson(), new List<OnlineBuyInitWare>());
-                        ChildDataGrid3.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["Phs"]).ToJson(), new List<OnlineBuyInitWare>());
-                        ChildDataGrid4.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["Bsums"]).ToJson(), new List<OnlineBuyInitWare>());
+                        MyJsonData jsonData = MyJsonMapper.ToObject(jsonString);
+                        ChildDataGrid1.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["TagMoneys"]).ToJson(), new List<OnlineBuyInitWare>());
+                        ChildDataGrid2.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["ShareWares"]).ToJson(), new List<OnlineBuyInitWare>());
+                        ChildDataGrid3.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["Phs"]).ToJson(), new List<OnlineBuyInitWare>());
+                        ChildDataGrid4.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["Bsums"]).ToJson(), new List<OnlineBuyInitWare>());
 
-                        List<OnlineBuyInitWare> lsContacts = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["Contacts"]).ToJson(), new List<OnlineBuyInitWare>());
+                        List<OnlineBuyInitWare> lsContacts = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["Contacts"]).ToJson(), new List<OnlineBuyInitWare>());
                         if (lsContacts != null)
                         {
                             OnlineBuyInitWare totalModel = new OnlineBuyInitWare();
@@ -139,9 +139,9 @@ namespace TradeClient.UserInterface.SelectFunction
                         }
 
                         ChildDataGrid5.ItemsSource = lsContacts;
-                        ChildDataGrid6.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["Serials"]).ToJson(), new List<OnlineBuyInitWare>());
-                        ChildDataGrid7.ItemsSource = IPRUtil.JsonToObject<List<WarePickup>>(((MyJsonData)aa["Wpus"]).ToJson(), new List<WarePickup>());
-                        ChildDataGrid8.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)aa["Traderwares"]).ToJson(), new List<OnlineBuyInitWare>());
+                        ChildDataGrid6.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["Serials"]).ToJson(), new List<OnlineBuyInitWare>());
+                        ChildDataGrid7.ItemsSource = IPRUtil.JsonToObject<List<WarePickup>>(((MyJsonData)jsonData["Wpus"]).ToJson(), new List<WarePickup>());
+                        ChildDataGrid8.ItemsSource = IPRUtil.JsonToObject<List<OnlineBuyInitWare>>(((MyJsonData)jsonData["Traderwares"]).ToJson(), new List<OnlineBuyInitWare>());
 
                         //汇总导出
                         Dictionary<string, DataGrid> allDataSorce = new Dictionary<string, DataGrid>();
