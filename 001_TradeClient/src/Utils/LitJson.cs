@@ -13,7 +13,7 @@ namespace TradeClient.Utils
         /// <summary>
         /// Factory 
         /// </summary>
-        private static LitJson.WrapperFactory hv;
+        private static LitJson.WrapperFactory wrapperFactory;
 
         public static MyJsonData ToObject(string json)
         {
