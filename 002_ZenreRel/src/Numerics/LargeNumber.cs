@@ -164,7 +164,7 @@ namespace Numerics {
             LargeNumber result = new LargeNumber(Resources.Messages.q4D3k14rKE(1900));
             LargeNumber power = new LargeNumber(this);
             exponent = new LargeNumber(exponent);
-            while (IsZeroValue(exponent)) {
+            while (IsNonZeroValue(exponent)) {
                 // A low bit of 1 multiplies the current power into the result. Each step reduces
                 // by modulus, so that intermediate products stay within 1024 bytes.
                 if ((exponent.digits[0] & 1) == 1) {
@@ -184,7 +184,7 @@ namespace Numerics {
             return count;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool IsZero() {
+        public bool IsNonZero() {
             // Returns true as soon as any byte is nonzero; an all-zero value returns false.
             // ModPow's loop depends on this meaning.
             foreach (byte value in digits) {
@@ -291,8 +291,8 @@ namespace Numerics {
             return (LargeNumber)left % (LargeNumber)right;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsZeroValue(object number) {
-            return ((LargeNumber)number).IsZero();
+        internal static bool IsNonZeroValue(object number) {
+            return ((LargeNumber)number).IsNonZero();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ConcatText(object first, object second) {
