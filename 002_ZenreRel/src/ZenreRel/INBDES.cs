@@ -274,7 +274,7 @@ namespace ZenreRel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] RoundFunction(object right, object subkey)
         {
-            byte[] expanded = (byte[])ApplySixByteInversePermutation(right);
+            byte[] expanded = (byte[])ApplyExpansion(right);
             byte[] mixed = (byte[])ApplyXor(expanded, subkey);
             byte[] groups = (byte[])ApplySixBitSplit(mixed);
             byte[] substituted = (byte[])ApplySubstitution(groups);
@@ -360,7 +360,7 @@ namespace ZenreRel
             {
                 ApplyFeistelRound(left, right, ((object[])subkeys)[round]);
             }
-            byte[] joined = (byte[])ApplyConcatBytes(left, right);
+            byte[] joined = (byte[])ApplyJoinSwapped(left, right);
             return (byte[])ApplyEightByteInversePermutation(joined);
         }
 
@@ -379,7 +379,7 @@ namespace ZenreRel
             {
                 ApplyFeistelRound(left, right, ((object[])subkeys)[round]);
             }
-            byte[] joined = (byte[])ApplyConcatBytes(left, right);
+            byte[] joined = (byte[])ApplyJoinSwapped(left, right);
             return (byte[])ApplyEightByteInversePermutation(joined);
         }
 
@@ -516,7 +516,7 @@ namespace ZenreRel
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ApplySixByteInversePermutation(object half)
+        internal static object ApplyExpansion(object half)
         {
             return Expand(half);
         }
@@ -582,7 +582,7 @@ namespace ZenreRel
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ApplyConcatBytes(object left, object right)
+        internal static object ApplyJoinSwapped(object left, object right)
         {
             return JoinSwapped(left, right);
         }
