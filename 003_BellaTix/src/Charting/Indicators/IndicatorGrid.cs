@@ -126,45 +126,45 @@ namespace Charting.Indicators
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void CalculateGrid(object a)
+		internal static void CalculateGrid(object grid)
 		{
-			((BellaTix.INBKLine.Views.PELVONORGrid)a).Calculate();
+			((BellaTix.INBKLine.Views.PELVONORGrid)grid).Calculate();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetItem(object a, int b)
+		internal static object GetItem(object list, int index)
 		{
-			return ((System.Collections.ArrayList)a)[b];
+			return ((System.Collections.ArrayList)list)[index];
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static int GetCount(object a)
+		internal static int GetCount(object items)
 		{
-			return ((System.Collections.Generic.List<BellaTix.INBKLineItemModel>)a).Count;
+			return ((System.Collections.Generic.List<BellaTix.INBKLineItemModel>)items).Count;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static int AddItem(object a, object b)
+		internal static int AddItem(object list, object item)
 		{
-			return ((System.Collections.ArrayList)a).Add(b);
+			return ((System.Collections.ArrayList)list).Add(item);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void AverageRange(int begin, int iCount, int n, object a, object b)
+		internal static void AverageRange(int begin, int iCount, int n, object src, object dst)
 		{
-			BellaTix.INBKLine.Views.PELVONORGrid.Average(begin, iCount, n, (float[])a, (float[])b);
+			BellaTix.INBKLine.Views.PELVONORGrid.Average(begin, iCount, n, (float[])src, (float[])dst);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static uint GetHigh(object a)
+		internal static uint GetHigh(object item)
 		{
-			return ((BellaTix.INBKLineItemModel)a).High;
+			return ((BellaTix.INBKLineItemModel)item).High;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static uint GetLow(object a)
+		internal static uint GetLow(object item)
 		{
-			return ((BellaTix.INBKLineItemModel)a).Low;
+			return ((BellaTix.INBKLineItemModel)item).Low;
 		}
     }
 }
