@@ -322,7 +322,7 @@ namespace TradeClient.NetWork
                 
                 using (Stream dis = response.GetResponseStream())
                 {
-                    using (StreamReader dir = new StreamReader(dis))
+                    using (StreamReader reader = new StreamReader(dis))
                     {
                         String contenttype = response.Headers["Content-Encoding"];
                         // ContentLength is -1 when the server sends none; ReadByByte then reads
@@ -475,7 +475,7 @@ namespace TradeClient.NetWork
         }
 
         //此编码要求必须utf-8
-        private string ReadByUtf(StreamReader dir, long len)
+        private string ReadByUtf(StreamReader reader, long len)
         {
             StringBuilder sb = new StringBuilder(1024);
             char[] buf = new char[512]; //create a 512-byte buffer
@@ -486,7 +486,7 @@ namespace TradeClient.NetWork
                 // consumed; a short stream ends the loop early.
                 while (len > 0)
                 {
-                    if ((bytesRead = dir.Read(buf, 0, (int)Math.Min(len, 512))) == 0)
+                    if ((bytesRead = reader.Read(buf, 0, (int)Math.Min(len, 512))) == 0)
                     {
                         break;
                     }
@@ -496,7 +496,7 @@ namespace TradeClient.NetWork
             }
             else
             {
-                while ((bytesRead = dir.Read(buf, 0, 512)) != 0)
+                while ((bytesRead = reader.Read(buf, 0, 512)) != 0)
                 {
                     sb.Append(buf, 0, bytesRead);
                 }
@@ -583,7 +583,7 @@ namespace TradeClient.NetWork
             return request;
         }
 
-        private void SetHeaders(HttpWebRequest hc)
+        private void SetHeaders(HttpWebRequest request)
         {
             if (_headers != null)
             {
@@ -591,10 +591,10 @@ namespace TradeClient.NetWork
                 {
                     // Caller headers are applied first, so the ContentType set below always wins
                     // over any supplied value.
-                    hc.Headers[item.Key] = item.Value;
+                    request.Headers[item.Key] = item.Value;
                 }
             }
-            hc.ContentType = (hc.Method == "GET") ? "application/octet-stream" : "application/x-www-form-urlencoded";
+            request.ContentType = (request.Method == "GET") ? "application/octet-stream" : "application/x-www-form-urlencoded";
         }
 
 
