@@ -191,41 +191,25 @@ namespace TradeClient.NetWork
 
 
         /// <summary>
-        /// These drop the references, unhook the socket events and shut the socket down before
-        /// detaching the socket field.
+        /// These shut the shared sockets down through QSShutDown, TSShutDown and QSShutDown2,
+        /// which also drop the references.
         /// </summary>
         public static void SetIPRequestManagerNull()
         {
-            if (_sharedQuotRequestManager != null && _sharedQuotRequestManager.socketManager != null)
-                _sharedQuotRequestManager.ReleaseSocket();
+            if (_sharedQuotRequestManager != null)
+                _sharedQuotRequestManager.QSShutDown();
             _sharedQuotRequestManager = null;
 
-            if (_sharedTraderRequestManager != null && _sharedTraderRequestManager.socketManager != null)
-                _sharedTraderRequestManager.ReleaseSocket();
+            if (_sharedTraderRequestManager != null)
+                _sharedTraderRequestManager.TSShutDown();
             _sharedTraderRequestManager = null;
         }
 
         public static void SetMiniIPRequestManagerNull()
         {
-            if (_sharedMiniQuotRequestManager != null && _sharedMiniQuotRequestManager.socketManager != null)
-                _sharedMiniQuotRequestManager.ReleaseSocket();
+            if (_sharedMiniQuotRequestManager != null)
+                _sharedMiniQuotRequestManager.QSShutDown2();
             _sharedMiniQuotRequestManager = null;
-        }
-
-        private void ReleaseSocket()
-        {
-            socketManager.socketDataArrival -= socketDataArrivalHandler;
-            socketManager.socketDisconnected -= socketDisconnectedHandler;
-            socketManager.socketConnected -= socketConnected;
-            try
-            {
-                socketManager.ShutDownSocket();
-            }
-            catch (Exception e)
-            {
-                CCLog.Warn("断开连接时错误" + e.ToString());
-            }
-            socketManager = null;
         }
 
         /// <summary>
