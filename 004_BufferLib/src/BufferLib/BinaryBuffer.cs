@@ -74,6 +74,10 @@ namespace BufferLib {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteInt64(long value) {
+            buffer[length++] = (byte)(value >> 56 & 255L);
+            buffer[length++] = (byte)(value >> 48 & 255L);
+            buffer[length++] = (byte)(value >> 40 & 255L);
+            buffer[length++] = (byte)(value >> 32 & 255L);
             buffer[length++] = (byte)((value & 4278190080L) >> 24 & 255L);
             buffer[length++] = (byte)((value & 16711680L) >> 16 & 255L);
             buffer[length++] = (byte)((value & 65280L) >> 8 & 255L);
@@ -107,9 +111,9 @@ namespace BufferLib {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public long ReadInt64() {
-            if(position + 3 < length) {
-                long value = buffer[position] << 24 | buffer[position + 1] << 16 | buffer[position + 2] << 8 | buffer[position + 3];
-                position += 4;
+            if(position + 7 < length) {
+                long value = (long)(buffer[position] << 24 | buffer[position + 1] << 16 | buffer[position + 2] << 8 | buffer[position + 3]) << 32 | (uint)(buffer[position + 4] << 24 | buffer[position + 5] << 16 | buffer[position + 6] << 8 | buffer[position + 7]);
+                position += 8;
                 return value;
             }
             return 0L;

@@ -64,6 +64,15 @@ namespace TradeClient.Tests
         }
 
         [Fact]
+        public void BinaryBufferReadsBackAWhole64BitValue()
+        {
+            Type bufferType = typeof(PELVONORSocket).Assembly.GetType("BufferLib.BinaryBuffer");
+            object buffer = Activator.CreateInstance(bufferType);
+            bufferType.GetMethod("WriteInt64").Invoke(buffer, new object[] { -0x123456789AL });
+            Assert.Equal(-0x123456789AL, (long)bufferType.GetMethod("ReadInt64").Invoke(buffer, null));
+        }
+
+        [Fact]
         public void DroppedConnectionIsReportedAndShutDownEndsTheThreads()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
