@@ -136,7 +136,7 @@ namespace TradeClient.Utils
             int len = 8;
             if (byKey.Length < 8) len = byKey.Length;
             Array.Copy(byKey, k8, len);
-            if (byIV.Length < 8) len = byIV.Length;
+            len = Math.Min(byIV.Length, 8);
             Array.Copy(byIV, v8, len);
 
             //加密
@@ -166,7 +166,7 @@ namespace TradeClient.Utils
             int len = 8;
             if (byKey.Length < 8) len = byKey.Length;
             Array.Copy(byKey, k8, len);
-            if (byIV.Length < 8) len = byIV.Length;
+            len = Math.Min(byIV.Length, 8);
             Array.Copy(byIV, v8, len);
 
             byte[] data;
@@ -244,7 +244,7 @@ namespace TradeClient.Utils
             int len = 8;
             if (key.Length < 8) len = key.Length;
             Array.Copy(key, k8, len);
-            if (iv.Length < 8) len = iv.Length;
+            len = Math.Min(iv.Length, 8);
             Array.Copy(iv, v8, len);
 
             //加密
@@ -287,7 +287,7 @@ namespace TradeClient.Utils
             int len = 8;
             if (key.Length < 8) len = key.Length;
             Array.Copy(key, k8, len);
-            if (iv.Length < 8) len = iv.Length;
+            len = Math.Min(iv.Length, 8);
             Array.Copy(iv, v8, len);
 
             //解密
