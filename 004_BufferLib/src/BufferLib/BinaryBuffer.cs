@@ -74,10 +74,7 @@ namespace BufferLib {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteInt64(long value) {
-            buffer[length++] = (byte)(value >> 56 & 255L);
-            buffer[length++] = (byte)(value >> 48 & 255L);
-            buffer[length++] = (byte)(value >> 40 & 255L);
-            buffer[length++] = (byte)(value >> 32 & 255L);
+            WriteUInt32((uint)(value >> 32));
             buffer[length++] = (byte)((value & 4278190080L) >> 24 & 255L);
             buffer[length++] = (byte)((value & 16711680L) >> 16 & 255L);
             buffer[length++] = (byte)((value & 65280L) >> 8 & 255L);
@@ -112,8 +109,7 @@ namespace BufferLib {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public long ReadInt64() {
             if(position + 7 < length) {
-                long value = (long)(buffer[position] << 24 | buffer[position + 1] << 16 | buffer[position + 2] << 8 | buffer[position + 3]) << 32 | (uint)(buffer[position + 4] << 24 | buffer[position + 5] << 16 | buffer[position + 6] << 8 | buffer[position + 7]);
-                position += 8;
+                long value = (long)ReadUInt32() << 32 | ReadUInt32();
                 return value;
             }
             return 0L;
